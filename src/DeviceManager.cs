@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DeviceManager : MonoBehaviour {
+
+    public static bool deviceIsIphoneX;
+
+    void Start() {
+        // Reset to false on every start.
+        deviceIsIphoneX = false;
+    }
+}

@@ -44,6 +44,9 @@ public class DeckManager : MonoBehaviour {
         GloveManager.Instance.UpdateInit();
         GloveManager.Instance.SelectCurrentIndex();
         MainManager.Instance.UpdateGlove();
+        CapeManager.Instance.UpdateInit();
+        CapeManager.Instance.SelectCurrentIndex();
+        MainManager.Instance.UpdateCape();
 
         RuneManager.Instance.UpdateDeck();
 

@@ -101,6 +101,7 @@ public abstract class IngameManagerBase : MonoBehaviour {
             PetIngameManager.instance.currentPet.Ready();
         }
         MainManager.Instance.Init();
+        ObjectPoolManager.Instance.CleanAllBox();
 
         OnGameInit();
 

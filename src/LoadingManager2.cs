@@ -549,11 +549,32 @@ public class LoadingManager2 : MonoBehaviour
                 }
                 break;
             case 17:
-                // These steps fetch nothing and only move the label on.
-                loadingText.text = "82%";
+                www = new WWW(URL_DATA("cape/" + LocalizeManager.instance.currentLanguage.ToString()));
+                yield return www;
+                if (string.Empty.Equals(www.text) || GameManager.Instance.isOffline)
+                {
+                    NetworkingManager.Instance.NetworkError();
+                    yield break;
+                }
+                else
+                {
+                    DataCape.Load(www.text);
+                    loadingText.text = "82%";
+                }
                 break;
             case 18:
-                loadingText.text = "83%";
+                www = new WWW(URL_DATA("expHotTime/" + LocalizeManager.instance.currentLanguage.ToString()));
+                yield return www;
+                if (string.Empty.Equals(www.text) || GameManager.Instance.isOffline)
+                {
+                    NetworkingManager.Instance.NetworkError();
+                    yield break;
+                }
+                else
+                {
+                    DataEventExpHotTime.Load(www.text);
+                    loadingText.text = "83%";
+                }
                 break;
             case 19:
                 www = new WWW(URL_DATA("box/ItemRate"));
@@ -667,6 +688,8 @@ public class LoadingManager2 : MonoBehaviour
                 DataObtainMask.Load(json.obtain_mask_data, new int[] { json.obtain_mask_used_index, json.obtain_mask_used_index2, json.obtain_mask_used_index3 });
 
                 DataObtainGlove.Load(json.obtain_glove_data, new int[] { json.obtain_glove_used_index, json.obtain_glove_used_index2, json.obtain_glove_used_index3 });
+
+                DataObtainCape.Load(json.obtain_cape_data, new int[] { json.obtain_cape_used_index, json.obtain_cape_used_index2, json.obtain_cape_used_index3 });
 
                 DataObtainPet.Load(json.obtain_pet_data, new int[] { json.pet_used_index, json.pet_used_index2, json.pet_used_index3 });
                 GameManager.Instance.UiUpdateMask();

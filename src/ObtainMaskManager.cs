@@ -187,6 +187,7 @@ public class ObtainMaskManager : MonoBehaviour
   
 
   
+        PlayerPrefs.SetInt(Const.SUM_OPEN_BOX_COUNT, PlayerPrefs.GetInt(Const.SUM_OPEN_BOX_COUNT, 0) + 1);
         // Shop and mail boxes skip the BoxOpen call here.
         if(isShopOrMail==false)
         {

@@ -331,7 +331,7 @@ public class PetManager : SwiperManagerBase
         if (swiperList.Count <= 0)
         {
             GameManager.Instance.audioCancel.Play();
-            LocalizeManager.instance.GetString(302);
+            GameManager.Instance.Alert(LocalizeManager.instance.GetString(302));
             return;
         }
         DataObtainPet obtain = DataObtainPet.UsedPet();

@@ -397,6 +397,11 @@ public class RuneManager : MonoBehaviour
     public static void LoadData(string text)
     {
         sprites = Resources.LoadAll<Sprite>("runepack");
+        // Loading again (back in the loading scene) starts both lists over; the account's runes
+        // are read again after this.
+        dataRuneList.Clear();
+        dataObtainRuneList.Clear();
+        checksum = 0;
 
         List<object> items = MiniJson.Deserialize(text) as List<object>;
         for (int i = 0; i < items.Count; ++i)

@@ -9,17 +9,18 @@ namespace Example
     /// holds, then every inspector reference still null is given the scene's object of that type
     /// (a blank new one where there is none), as deserializing the scene would.
     /// </summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         static readonly Dictionary<string, Action<Builder>> builders = new Dictionary<string, Action<Builder>>
         {
+            ["NewMenu"] = BuildMenu,
             ["Loading"] = b =>
             {
                 b.Root("LocalizeManager", "LocalizeManager");
                 foreach (var type in new[] { "GameManager", "NetworkingManager", "TimeCheckManager", "MailManager",
                     "QuestDataManager", "PlayTypeQuestDataManager", "UnityAdsController", "GooglePlayManager",
                     "MadRalvarenRest", "IAPManager", "GoogleAdsManager", "ScreenCheaker", "MemberIdText",
-                    "ExpHotTimeChecker" })
+                    "ExpHotTimeChecker", "RuneEffectManager" })
                     b.Root(type, type);
                 b.Root("GetDiaCanvas", "Canvas", "GetDiaCanvas");
                 b.Root("ServerManager", "ServerManager");
@@ -35,21 +36,37 @@ namespace Example
                 }
                 b.Root("LogoScene", "LogoScene");
                 b.Root("LoadingManager2", "LoadingManager2");
+                b.Size("GameManager", "bottomMenu", 8);
+                b.Then(() =>
+                {
+                    var gm = (GameManager)b.Get("GameManager");
+                    gm.alertText.transform.SetParent(gm.alertPanelObj.transform);
+                    gm.alertPanelObj.AddComponent<AudioSource>();
+                    gm.alertPanelObj.AddComponent<AlertCanvas>();
+                    foreach (var c in new Component[] { gm.coinText, gm.cashText, gm.trollTokenText, gm.levelText, gm.maskIcon })
+                        c.transform.SetParent(gm.headerCanvas.transform);
+                });
             },
         };
 
+        // The battle scenes register their builders in a file of their own.
+        static partial void BattleScenes(Dictionary<string, Action<Builder>> scenes);
+
         public static void Build(string name)
         {
+            if (!builders.ContainsKey("NewMenu!")) { builders["NewMenu!"] = null; BattleScenes(builders); }
             var b = new Builder();
             Engine.BeginSceneLoad();
             b.Root("Main Camera", "Camera").tag = "MainCamera";
             if (builders.TryGetValue(name, out var build)) build(b);
             b.WireAll();
+            foreach (var then in b.after) then();
             Engine.EndSceneLoad();
         }
 
         public class Builder
         {
+            public readonly List<Action> after = new List<Action>();
             readonly List<Component> components = new List<Component>();
             readonly List<Component> prefabs = new List<Component>();
             readonly Dictionary<(string, string), int> sizes = new Dictionary<(string, string), int>();
@@ -92,6 +109,9 @@ namespace Example
                 var t = TypeOf(type);
                 return components.FirstOrDefault(c => t.IsInstanceOfType(c));
             }
+
+            /// <summary>Runs once every reference is wired, for what sits under what.</summary>
+            public void Then(Action action) => after.Add(action);
 
             /// <summary>The field holds an asset prefab of its type, not the scene's object.</summary>
             public void Prefab(string type, string field) => prefabFields.Add((type, field));
@@ -144,13 +164,13 @@ namespace Example
                         if (array == null || array.Length < n)
                         {
                             array = Array.CreateInstance(t.GetElementType(), n);
-                            for (int i = 0; i < n; i++) array.SetValue(Make(c, f.Name + i, t.GetElementType(), inPrefab), i);
+                            for (int i = 0; i < n; i++) array.SetValue(Make(c, f.Name + i, t.GetElementType(), inPrefab, true), i);
                             f.SetValue(c, array);
                         }
                         continue;
                     }
                     if (!typeof(UnityEngine.Object).IsAssignableFrom(t) || f.GetValue(c) is UnityEngine.Object o && o != null) continue;
-                    if (prefabFields.Contains(key))
+                    if (prefabFields.Contains(key) || f.Name.EndsWith("Prefab") || f.Name.EndsWith("prefab"))
                     {
                         var asset = Engine.CreatePrefab(f.Name);
                         var pc = asset.AddComponent(t);
@@ -163,10 +183,10 @@ namespace Example
                 }
             }
 
-            UnityEngine.Object Make(Component owner, string name, Type t, bool inPrefab)
+            UnityEngine.Object Make(Component owner, string name, Type t, bool inPrefab, bool fresh = false)
             {
                 bool own = t.Assembly != typeof(MonoBehaviour).Assembly;
-                if (!inPrefab && (own || t == typeof(Camera)))
+                if (!inPrefab && !fresh && (own || t == typeof(Camera)))
                 {
                     var existing = components.FirstOrDefault(x => t.IsInstanceOfType(x));
                     if (existing != null) return existing;
@@ -182,7 +202,7 @@ namespace Example
                     go.SetActive(false);
                     return go;
                 }
-                if (t == typeof(Transform) || t == typeof(RectTransform)) return go.transform;
+                if (t == typeof(Transform)) return go.transform;
                 var c = Add(go, t);
                 if (inPrefab) { components.Remove(c); prefabs.Add(c); }
                 return c;

@@ -28,7 +28,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message ?? "Null"); }
+        public static void Log(object message) { Console.Error.WriteLine(message ?? "Null"); }
         public static void LogError(object message) { Console.Error.WriteLine(message ?? "Null"); }
     }
 
@@ -83,8 +83,15 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get { return 720; } }
-        public static int height { get { return 1280; } }
+        // The size comes from the setting GAME_SCREEN ("width x height"); the game is played wide.
+        public static int width { get { return Size(0, 1280); } }
+        public static int height { get { return Size(1, 720); } }
+
+        static int Size(int i, int fallback)
+        {
+            var parts = (System.Environment.GetEnvironmentVariable("GAME_SCREEN") ?? "").Split('x');
+            return parts.Length == 2 && int.TryParse(parts[i], out int v) ? v : fallback;
+        }
     }
 
     public enum KeyCode { Escape = 27 }

@@ -62,7 +62,7 @@ namespace Example
             foreach (var swiper in new[] { "MaskManager", "GloveManager", "CapeManager", "PetManager", "StageManager", "ChallengeManager" })
                 b.Prefab(swiper, "swiperListPrefab");
             b.Prefab("RuneManager", "runeListPrefab");
-            MenuCore(b); MenuEquipment(b); MenuRune(b); MenuDeck(b); MenuShop(b); MenuQuest(b); MenuClan(b); MenuBattle(b);
+            MenuCore(b); MenuEquipment(b); MenuRune(b); MenuDeck(b); MenuShop(b); MenuQuest(b); MenuClan(b); MenuBattle(b); MenuChallenge(b);
         }
 
         // Each area adds what its pages need in a file of its own.
@@ -74,6 +74,7 @@ namespace Example
         static partial void MenuQuest(Builder b);
         static partial void MenuClan(Builder b);
         static partial void MenuBattle(Builder b);
+        static partial void MenuChallenge(Builder b);
 
         /// <summary>A page: its GameObject carries the name PageManager looks it up by; its Canvas holds the managers.</summary>
         static void Page(Builder b, string name, params string[] managers)

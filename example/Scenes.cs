@@ -11,7 +11,8 @@ namespace Example
     /// </summary>
     public static partial class Scenes
     {
-        static readonly Dictionary<string, Action<Builder>> builders = new Dictionary<string, Action<Builder>>
+        // Other scenes register here from files of their own ([ModuleInitializer]).
+        internal static readonly Dictionary<string, Action<Builder>> builders = new Dictionary<string, Action<Builder>>
         {
             ["NewMenu"] = BuildMenu,
             ["Loading"] = b =>
@@ -49,12 +50,8 @@ namespace Example
             },
         };
 
-        // The battle scenes register their builders in a file of their own.
-        static partial void BattleScenes(Dictionary<string, Action<Builder>> scenes);
-
         public static void Build(string name)
         {
-            if (!builders.ContainsKey("NewMenu!")) { builders["NewMenu!"] = null; BattleScenes(builders); }
             var b = new Builder();
             Engine.BeginSceneLoad();
             b.Root("Main Camera", "Camera").tag = "MainCamera";

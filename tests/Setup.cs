@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using Example;
 
 static class Setup
 {
@@ -11,4 +12,26 @@ static class Setup
     }
 
     static string Here([CallerFilePath] string path = "") => path;
+
+    public const string Server = "s3";
+    public const string Device = "device-0001";
+
+    /// <summary>
+    /// Starts the game with a fresh server store; an account with these fields is seeded first
+    /// (null: none, so the game joins), then the start button loads everything into "NewMenu".
+    /// </summary>
+    public static GameHost Menu(Dictionary<string, string> account = null)
+    {
+        var host = GameHost.Start();
+        GameHost.Server.Accounts.Clear();
+        GameHost.Server.Clock = () => new DateTime(2026, 12, 1, 10, 0, 0);
+        if (account != null) GameHost.Server.CreateAccount(Server, Device, account);
+        host.Run(2);
+        GameHost.Call("LoadingManager2.StartLoading");
+        for (int i = 0; i < 30 && host.Scene != "NewMenu"; i++) host.Run(1);
+        host.Run(1);
+        return host;
+    }
+
+    public static Dictionary<string, string> Account() => GameHost.Server.GetAccount(Server, Device);
 }

@@ -8,7 +8,7 @@ namespace Example
         static void BuildMenu(Builder b)
         {
             foreach (var type in new[] { "NewMenuManager", "PageManager", "AllPanelController", "BoostManager", "AdsBoostIcon",
-                "CafeIcon", "DeckManager", "ObtainMaskManager", "ObjectPoolManager", "BitmapFontManager", "QuestAlertUpdater" })
+                "CafeIcon", "DeckManager", "ObtainMaskManager", "ObjectPoolManager", "BitmapFontManager" })
                 b.Root(type, type);
             var main = b.Root("MainManager", "MainManagerContainer", "MainManager");
             b.Root("BoxInfo", "Canvas", "BoxInfo");
@@ -35,13 +35,13 @@ namespace Example
             Page(b, "Story", "StoryManager");
             Page(b, "Stage", "StageManager");
             Page(b, "Clan", "ClanManager");
-            Page(b, "Setting", "ImageChangeByCondition", "DamageEffectOnOffBtn");
+            Page(b, "Setting");
             Page(b, "Coupon");
             Page(b, "Nickname", "NickNameManager");
 
             for (int i = 0; i < 10; i++) b.Child(b.Get("MenuManager").gameObject, "Map" + i, "MenuList");
             for (int i = 0; i < 5; i++) b.Child(b.Get("PointManager").gameObject, "Point" + i, "PointList");
-            for (int i = 0; i < 6; i++) b.Child(b.Get("ShopBoxManager").gameObject, "Box" + i, "ShopListForBox");
+            for (int i = 0; i < 5; i++) b.Child(b.Get("ShopBoxManager").gameObject, "Box" + i, "ShopListForBox");
             for (int i = 0; i < 6; i++) b.Child(b.Get("ShopDiaManager").gameObject, "Dia" + i, "ShopListForPackage");
             for (int i = 0; i < 6; i++) b.Child(b.Get("ShopPackageManager").gameObject, "Package" + i, "ShopListForPackage");
 
@@ -83,6 +83,7 @@ namespace Example
             canvas.GetComponent<Canvas>().enabled = name == "Home";
             var page = (Page)b.Root(name, "Page").GetComponent<Page>();
             page.rootCanvases = new[] { canvas.GetComponent<Canvas>() };
+            canvas.transform.SetParent(page.transform); // the managers' SelectCurrentIndex compare their parent's name to the page's
         }
     }
 }

@@ -37,7 +37,9 @@ namespace Example
                 }
                 b.Root("LogoScene", "LogoScene");
                 b.Root("LoadingManager2", "LoadingManager2");
+                ((GooglePlayManager)b.Get("GooglePlayManager")).achievementIds = Enumerable.Range(0, 22).Select(i => "achievement_" + i).ToArray();
                 b.Size("GameManager", "bottomMenu", 8);
+                b.Size("GameManager", "clanMarkSprites", 10);
                 b.Then(() =>
                 {
                     var gm = (GameManager)b.Get("GameManager");

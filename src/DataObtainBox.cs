@@ -19,6 +19,7 @@ public class DataObtainBox
     /// </summary>
     public readonly int index;
     readonly int _challengeLevel;
+    bool _byCash;
 
     static List<DataObtainBox> _list = new List<DataObtainBox>();
     /// <summary>
@@ -55,7 +56,10 @@ public class DataObtainBox
     /// </summary>
     public int order { get { return _list.IndexOf(this); } }
 
-    public int PriceForCash { get { return Data.price; } }
+    /// <summary>
+    /// Only a shop box is paid for; challenge, mail and purchase boxes cost nothing to open.
+    /// </summary>
+    public int PriceForCash { get { return _byCash ? Data.price : 0; } }
 
     /// <summary>
     /// Coin and exp come from the challenge level, so purchased boxes give none.
@@ -124,7 +128,7 @@ public class DataObtainBox
     /// </summary>
     public static DataObtainBox AddByCash(int boxId)
     {
-        return new DataObtainBox(boxId, DataChallenge.BestLevel);
+        return new DataObtainBox(boxId, DataChallenge.BestLevel) { _byCash = true };
     }
 
     public static string SaveData

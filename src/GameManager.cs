@@ -320,9 +320,27 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// An absent key counts as on, like the other settings; it keeps the music off.
     /// </summary>
-    bool IsSoundOn { get { return PlayerPrefs.GetInt(Const.SOUND_ON, 1) == 1; } }
+    public bool IsSoundOn
+    {
+        get { return PlayerPrefs.GetInt(Const.SOUND_ON, 1) == 1; }
+        set
+        {
+            PlayerPrefs.SetInt(Const.SOUND_ON, value ? 1 : 0);
+            PlayerPrefs.Save();
+            audioBgmNormal.Stop();
+            BgmNormal();
+        }
+    }
 
-    bool IsVibrateOn { get { return PlayerPrefs.GetInt(Const.VIBRATE_ON, 1) == 1; } }
+    public bool IsVibrateOn
+    {
+        get { return PlayerPrefs.GetInt(Const.VIBRATE_ON, 1) == 1; }
+        set
+        {
+            PlayerPrefs.SetInt(Const.VIBRATE_ON, value ? 1 : 0);
+            PlayerPrefs.Save();
+        }
+    }
 
     public void BgmNormal()
     {

@@ -189,6 +189,7 @@ public abstract class IngameManagerBase : MonoBehaviour {
                 if (UnityAdsController.IsAdsBoost) {
                     expRate *= 2;
                 }
+                expRate *= DataEventExpHotTime.CurrentExpHotRate;
 
                 // 룬 효과
                 coinRate *= RuneEffectManager.Instance.GetRuneEff(4, "술수");
@@ -205,7 +206,7 @@ public abstract class IngameManagerBase : MonoBehaviour {
                 // The cast truncates the fractional coin. For example, 125 coins at rate 1.5 gives
                 // 187.
                 long rewardCoin = (long)(DataMap.CurrentMap.CurrentStage.coin * coinRate);
-                BigInteger rewardExp = BigInteger.Divide(BigInteger.Multiply(DataMap.CurrentMap.CurrentStage.exp, expRateBI), BigInteger.million);
+                BigInteger rewardExp = BigInteger.Divide(BigInteger.Multiply(DataMap.CurrentMap.CurrentStage.exp, expRateBI), new BigInteger(10000));
                 int rewardCash = 0;
                 int rewardToken = 0;
                 // ClearCurrentStage advances progress, and its result picks the bonus tier. A

@@ -33,6 +33,34 @@ public static class ItemRateFromBox
     }
 
     /// <summary>
+    /// The chance of each kind the box turns into; a box without a row, or with no weight at all,
+    /// stays a mask box.
+    /// </summary>
+    public static Dictionary<DataBox.RewardType, float> GetRates(int boxIndex)
+    {
+        var result = new Dictionary<DataBox.RewardType, float>();
+        int[] rate;
+        int sum = 0;
+        if (_rateByBoxIndex.TryGetValue(boxIndex, out rate))
+        {
+            for (int i = 0; i < rate.Length; i++)
+            {
+                sum += rate[i];
+            }
+        }
+        if (sum == 0)
+        {
+            result[DataBox.RewardType.MASK] = 1f;
+            return result;
+        }
+        for (int i = 0; i < rate.Length; i++)
+        {
+            if (rate[i] > 0) result[rewardTypes[i]] = (float)rate[i] / sum;
+        }
+        return result;
+    }
+
+    /// <summary>
     /// A box without a row, or with no weight at all, stays a mask box.
     /// </summary>
     public static DataBox.RewardType GetRandomRewardTypeByBoxIndex(int boxIndex)

@@ -56,9 +56,9 @@ public class MainChallengeManager : IngameManagerBase
 		set
 		{
 			mScore = value;
-			// A score below zero counts as the boss beaten: it is clamped to zero and the stage is
-			// cleared before the bar is drawn.
-			if (mScore.CompareTo(BigInteger.zero) == -1)
+			// A score of zero or below counts as the boss beaten, as the boss dies at zero hp: it is
+			// clamped to zero and the stage is cleared before the bar is drawn.
+			if (mScore.CompareTo(BigInteger.zero) != 1)
 			{
 				mScore = BigInteger.zero;
 				Clear();

@@ -136,10 +136,10 @@ public class MainManager : MonoBehaviour, Joystick.IJoystickReceiver
         anim = GetComponent<Animator>();
 
         // The sprites are applied before ResetAll so the hero shows the equipped gear from the
-        // first frame; the cape is not refreshed here and relies on UpdateCape being called
-        // elsewhere.
+        // first frame.
         UpdateMask();
         UpdateGlove();
+        UpdateCape();
         ResetAll();
     }
     public void Init()

@@ -86,8 +86,8 @@ public class ShopPackageManager : SwiperManagerBase {
         expBooster.gameObject.SetActive( currentClickPackage.data.booster == DataPackage.Booster.EXP3 );
         giftBox.gameObject.SetActive( currentClickPackage.data.boxId != -1 );
         // The gift box sprite and name are still read when boxId is -1.
-        giftBox.GetComponentInChildren<Image>().sprite = DataBox.GetAt( currentClickPackage.data.boxId ).sprite;
-        giftBox.GetComponentInChildren<Text>().text = DataBox.GetAt( currentClickPackage.data.boxId ).name;
+        giftBox.GetComponentInChildren<Image>(true).sprite = DataBox.GetAt( currentClickPackage.data.boxId ).sprite;
+        giftBox.GetComponentInChildren<Text>(true).text = DataBox.GetAt( currentClickPackage.data.boxId ).name;
         if(currentClickPackage.data.seconds == 0) {
             delayInfoText.text = string.Empty;
         } else {

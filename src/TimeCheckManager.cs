@@ -80,11 +80,11 @@ public class TimeCheckManager : MonoBehaviour
     }
 
     /// <summary>
-    /// This is the device's local clock.
+    /// The start time plus the counted seconds, which GetCurrent resyncs to the server's clock.
     /// </summary>
     public DateTime CurrentServerTime {
         get { 
-            return DateTime.Now;
+            return startTime.AddSeconds(realtimeSinceStartup);
         }
     }
 

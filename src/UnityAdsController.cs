@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using GarvaDex;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -85,6 +86,7 @@ public class UnityAdsController : MonoBehaviour
             return;
         }
         remainSecondsBoost = Const.ADS_BOOST_DURATION_SECONDS;
+        showCount++;
         StartCoroutine(IeSaveBoost());
     }
 
@@ -100,5 +102,57 @@ public class UnityAdsController : MonoBehaviour
 
         WWW www = new WWW(Const.URL_BASE + Const.URL_AD_SHOW_BOOST, form);
         yield return www;
+    }
+
+    /// <summary>
+    /// Shows a rewarded ad for diamonds once the wait is over (GetDiaCanvas's ad button).
+    /// </summary>
+    public void ShowRewarAds_Dia()
+    {
+        if (remainSecondsRewardDia > 0)
+        {
+            return;
+        }
+        ShowOptions options = new ShowOptions();
+        options.resultCallback = OnDiaAdsResult;
+        Advertisement.Show(REWARDED_PLACEMENT, options);
+    }
+
+    void OnDiaAdsResult(ShowResult result)
+    {
+        if (result == ShowResult.Finished)
+        {
+            StartCoroutine(IeSaveDia());
+        }
+    }
+
+    /// <summary>
+    /// The server pays the ad's diamonds within the day's count and answers the next wait and the
+    /// count; a refused ad shows the server's error.
+    /// </summary>
+    IEnumerator IeSaveDia()
+    {
+        NETForm form = new NETForm();
+        form.AddFieldWithChecksum(Const.MB_NO, GameManager.Instance.MemberNo);
+        form.AddFieldWithChecksum(Const.TOKEN, GameManager.Instance.Token);
+        form.AddChecksum();
+
+        WWW www = new WWW(Const.URL_BASE + Const.URL_AD_SHOW, form);
+        yield return www;
+
+        var result = MiniJson.Deserialize(www.text) as Dictionary<string, object>;
+        if (result == null || !result.ContainsKey(Const.RESULT_CODE))
+        {
+            NetworkingManager.Instance.NetworkError();
+            yield break;
+        }
+        if (!result[Const.RESULT_CODE].ToString().Equals("200"))
+        {
+            GameManager.Instance.Alert(result[Const.ERROR].ToString());
+            yield break;
+        }
+        GameManager.Instance.Cash = int.Parse(result[Const.REMAIN_CASH].ToString());
+        remainSecondsRewardDia = int.Parse(result["show_ads_date"].ToString());
+        showCount = int.Parse(result[Const.SHOWADSCOUNT].ToString());
     }
 }

@@ -15,6 +15,8 @@ public class SaveEndpoints
         endpoints["box/open.php"] = GameServer.WithAccount(BoxOpen);
         endpoints["quest/complete.php"] = GameServer.WithAccount(QuestComplete);
         endpoints["ad/show.boost.php"] = GameServer.WithAccount(AdBoost);
+        endpoints["ad/show.php"] = GameServer.WithAccount(AdShow);
+        endpoints["user/sns.share.count.php"] = GameServer.WithAccount(SnsShare);
     }
 
     public static Dictionary<string, object> Ok(Dictionary<string, string> acc)
@@ -113,5 +115,42 @@ public class SaveEndpoints
         acc["ads_today_show_count"] = (count + 1).ToString();
         acc["boost_end"] = (UserEndpoints.Unix(now) + 600).ToString();
         return Save(form, acc);
+    }
+
+    public const int AD_REWARD_CASH = 10;
+    public const int AD_DAILY_COUNT = 10;
+    public const int AD_WAIT_SECONDS = 300;
+    public const int SNS_REWARD_CASH = 50;
+
+    /// <summary>A watched diamond ad pays AD_REWARD_CASH while today's ads are under AD_DAILY_COUNT and the wait is over; show_ads_date is the next wait.</summary>
+    Dictionary<string, object> AdShow(PostForm form, Dictionary<string, string> acc)
+    {
+        DateTime now = server.Now;
+        string today = now.ToString("yyyy-MM-dd");
+        int count = acc.GetValueOrDefault("ads_date") == today ? int.Parse(acc["ads_today_show_count"]) : 0;
+        if (count >= AD_DAILY_COUNT)
+            return GameServer.Fail(409, "no more ads today");
+        if (UserEndpoints.Left(acc, "ad_dia_end", now) > 0)
+            return GameServer.Fail(409, "ad not ready");
+        acc["ads_date"] = today;
+        acc["ads_today_show_count"] = (count + 1).ToString();
+        acc["ad_dia_end"] = (UserEndpoints.Unix(now) + AD_WAIT_SECONDS).ToString();
+        acc["cash"] = (long.Parse(acc["cash"]) + AD_REWARD_CASH).ToString();
+        var reply = Ok(acc);
+        reply["show_ads_date"] = AD_WAIT_SECONDS;
+        reply["ads_today_show_count"] = count + 1;
+        return reply;
+    }
+
+    /// <summary>A share is counted; the first one pays SNS_REWARD_CASH.</summary>
+    Dictionary<string, object> SnsShare(PostForm form, Dictionary<string, string> acc)
+    {
+        int count = int.Parse(acc["sns_share_count"]);
+        if (count == 0)
+            acc["cash"] = (long.Parse(acc["cash"]) + SNS_REWARD_CASH).ToString();
+        acc["sns_share_count"] = (count + 1).ToString();
+        var reply = Ok(acc);
+        reply["sns_share_count"] = count + 1;
+        return reply;
     }
 }

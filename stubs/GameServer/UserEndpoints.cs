@@ -74,6 +74,7 @@ public class UserEndpoints
         long story = StoryScore(acc);
         json["story_rank"] = story > 0 ? 1 + others.Count(o => StoryScore(o) > story) : -1;
         json["boost_ads_show_time"] = Left(acc, "boost_end", now);
+        json["show_ads_date"] = Left(acc, "ad_dia_end", now);
         if (acc.GetValueOrDefault("ads_date") != now.ToString("yyyy-MM-dd"))
             json["ads_today_show_count"] = 0;
         for (int slot = 1; slot <= 6; slot++)
@@ -122,11 +123,11 @@ public class UserEndpoints
         return map * 1000L + (map < stages.Length && int.TryParse(stages[map], out stage) ? stage : 0);
     }
 
-    /// <summary>Hot time is 13-17 h and 19-21 h of the server's clock; each window pays its reward once per account.</summary>
+    /// <summary>Hot time is 13-17 h and 19-21 h of the server's clock; each of its hours pays its reward once per account.</summary>
     public static int HotTime(Dictionary<string, string> acc, DateTime now)
     {
         bool hot = (now.Hour >= 13 && now.Hour < 17) || (now.Hour >= 19 && now.Hour < 21);
-        string window = now.ToString("yyyy-MM-dd ", CultureInfo.InvariantCulture) + (now.Hour < 17 ? "13" : "19");
+        string window = now.ToString("yyyy-MM-dd HH", CultureInfo.InvariantCulture);
         if (!hot || acc["hot_time"] == window)
             return 0;
         acc["hot_time"] = window;

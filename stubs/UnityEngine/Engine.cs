@@ -64,7 +64,7 @@ namespace UnityEngine
             pendingScene = null; loadDepth = 0; frameCount = 0; frameStep = 0.02f;
             Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); SceneManager.Reset(); Resources.Reset();
             Application.Reset(); SystemInfo.Reset(); Random.Reset(); Physics2D.Reset();
-            Purchasing.UnityPurchasing.Reset();
+            Purchasing.UnityPurchasing.Reset(); Social.Reset();
         }
 
         public static void BeginSceneLoad() { loadDepth++; }

@@ -78,6 +78,14 @@ namespace UnityEngine
     public class Physics2D
     {
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+        /// <summary>The layer collision matrix (a project setting): colliders on the two layers never touch.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            var pair = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
+            if (ignore) ignoredLayers.Add(pair); else ignoredLayers.Remove(pair);
+        }
 
         /// <summary>Point pick: the first live collider whose box holds the origin.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
@@ -121,6 +129,8 @@ namespace UnityEngine
                     Rigidbody2D a = bodies[i], b = bodies[j];
                     if (a is null && b is null) continue;
                     if ((a is not null && !a.simulated) || (b is not null && !b.simulated) || ReferenceEquals(a, b)) continue;
+                    int la = cols[i].gameObject.layer, lb = cols[j].gameObject.layer;
+                    if (ignoredLayers.Contains((Math.Min(la, lb), Math.Max(la, lb)))) continue;
                     cols[i].Bounds(out Vector2 minA, out Vector2 maxA);
                     cols[j].Bounds(out Vector2 minB, out Vector2 maxB);
                     if (minA.x < maxB.x && minB.x < maxA.x && minA.y < maxB.y && minB.y < maxA.y)
@@ -147,6 +157,6 @@ namespace UnityEngine
                     Engine.Call(mb, "OnTriggerEnter2D", other);
         }
 
-        internal static void Reset() { touching.Clear(); }
+        internal static void Reset() { touching.Clear(); ignoredLayers.Clear(); }
     }
 }

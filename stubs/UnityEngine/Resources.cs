@@ -88,6 +88,7 @@ namespace UnityEngine
             string name = e.TryGetProperty("name", out JsonElement n) ? n.GetString() : defaultName;
             GameObject g = parent is null ? Engine.CreatePrefab(name) : new GameObject(name);
             if (parent is not null) g.transform.SetParentKeepLocal(parent);
+            if (e.TryGetProperty("tag", out JsonElement tag)) g.tag = tag.GetString();
             if (e.TryGetProperty("components", out JsonElement comps))
                 foreach (JsonElement c in comps.EnumerateArray())
                 {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Time (simulated), Debug, Application, SystemInfo, Screen, Input, PlayerPrefs (in memory)
-// and Social (no signed-in user).
+// and Social (no signed-in user; reports are kept).
 using System;
 using System.Collections.Generic;
 
@@ -62,7 +62,7 @@ namespace UnityEngine
             }
         }
 
-        public static void OpenURL(string url) { lastOpenedURL = url; }
+        public static void OpenURL(string url) { lastOpenedURL = url; Console.WriteLine("OpenURL " + url); }
         public static void Quit() { quitCalled = true; }
 
         internal static void Reset() { lastOpenedURL = null; quitCalled = false; }
@@ -134,10 +134,14 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    /// <summary>Unity's Social API with no signed-in user: every report answers false.</summary>
+    /// <summary>Unity's Social API with no signed-in user: every report is kept in reports and answers false.</summary>
     public static class Social
     {
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback?.Invoke(false); }
-        public static void ReportScore(long score, string board, Action<bool> callback) { callback?.Invoke(false); }
+        /// <summary>What was reported, in order: (achievement id, progress) or (board id, score).</summary>
+        public static readonly List<KeyValuePair<string, double>> reports = new List<KeyValuePair<string, double>>();
+
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { reports.Add(new KeyValuePair<string, double>(achievementID, progress)); callback?.Invoke(false); }
+        public static void ReportScore(long score, string board, Action<bool> callback) { reports.Add(new KeyValuePair<string, double>(board, score)); callback?.Invoke(false); }
+        internal static void Reset() { reports.Clear(); }
     }
 }

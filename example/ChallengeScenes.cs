@@ -82,7 +82,7 @@ namespace Example
             {
                 var fail = (FailCanvas)b.Get("FailCanvas");
                 m.textTotalDamageAtEnd.transform.SetParent(fail.clanObj.transform);
-                fail.clanObj.SetActive(true);
+                ChallengeParts.Btn(fail.clanObj, "BtnClan", m.GoClan);
             });
         }
 
@@ -136,6 +136,17 @@ namespace Example
                 Event(ready, null, 3f, "PlayStart", m);
                 foreach (var canvas in new[] { "ClearCanvas", "FailCanvas", "PauseCanvas" })
                     b.Root(canvas, "Canvas", canvas).GetComponent<Canvas>().enabled = false;
+                // The result screens' buttons.
+                b.Then(() =>
+                {
+                    var clear = (ClearCanvas)b.Get("ClearCanvas");
+                    Btn(clear.gameObject, "BtnLobby", m.GoLobby);
+                    Btn(clear.gameObject, "BtnRetry", m.Retry);
+                    clear.nextOtherBtns = new[] { Btn(clear.gameObject, "BtnNext", m.NextStage) };
+                    var fail = (FailCanvas)b.Get("FailCanvas");
+                    Btn(fail.normalObj, "BtnLobby", m.GoLobby);
+                    Btn(fail.normalObj, "BtnRetry", m.Retry);
+                });
                 m.keyWrap = b.Root("KeyWrap");
                 var btn = Engine.CreatePrefab("btnSkill");
                 btn.AddComponent<RectTransform>();
@@ -160,6 +171,13 @@ namespace Example
                 // The pet in play is picked by Setting, not held by the scene.
                 b.Then(() => { UnityEngine.Object.DestroyImmediate(pets.currentPet.gameObject); pets.currentPet = null; });
                 return m;
+            }
+
+            internal static GameObject Btn(GameObject parent, string name, UnityEngine.Events.UnityAction click)
+            {
+                var go = StoryParts.Child(parent, name);
+                go.AddComponent<Button>().onClick.AddListener(click);
+                return go;
             }
 
             /// <summary>A boss prefab (tag "box") with the given behaviours; it leaves a blank die effect.</summary>

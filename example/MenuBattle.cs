@@ -17,7 +17,7 @@ namespace Example
             var locks = new GameObject[Const.STORY_COUNT];
             for (int i = 0; i < Const.STORY_COUNT; i++)
             {
-                var button = (Button)b.Child(story.gameObject, "Map" + i, "Button");
+                var button = (Button)b.Child(story.gameObject, "StoryMap" + i, "Button");
                 names[i] = (Text)b.Child(button.gameObject, "mapName" + i, "Text");
                 locks[i] = new GameObject("lock" + i);
                 locks[i].transform.SetParent(button.transform);

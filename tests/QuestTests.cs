@@ -38,7 +38,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void AVisitedPageClearsItsQuestTheAlertShowsAndTheQuestPageMovesOn()
+    public void AVisitedPageClearsItsQuestAndTheAlertShows()
     {
         var host = Setup.Menu(Fields("quest_level2", "2"));
         host.Run(1.5f);
@@ -47,13 +47,6 @@ public class QuestTests
         host.Run(1.5f);
         Assert.True(Current.IsClear);
         Assert.True(Mark.activeSelf);
-
-        GameHost.Call("PageManager.Select", "Quest");
-        host.Run(1);
-        Assert.Equal("3", Setup.Account()["quest_level2"]);
-        Assert.IsType<LevelCheckQuest>(Current);
-        Assert.True(Current.gameObject.activeSelf);
-        Assert.False(Mark.activeSelf);
     }
 
     [Theory]

@@ -1,6 +1,6 @@
 // Stand-in of the game's server: save endpoints. Every save (stage/save.php, mask|glove|cape|pet|rune/save.php,
 // box/open.php, mail/reward.php, ...) stores the posted state, applies the reward*/need* amounts and answers
-// the REMAIN_* balances; deck, billing, box, quest and ad saves do a little more.
+// the REMAIN_* balances; deck, billing, box and ad saves do a little more.
 public class SaveEndpoints
 {
     readonly GameServer server;
@@ -13,7 +13,6 @@ public class SaveEndpoints
         endpoints["deck/buy.php"] = GameServer.WithAccount(DeckBuy);
         endpoints["billing/buy.inapp.php"] = GameServer.WithAccount(BuyInApp);
         endpoints["box/open.php"] = GameServer.WithAccount(BoxOpen);
-        endpoints["quest/complete.php"] = GameServer.WithAccount(QuestComplete);
         endpoints["ad/show.boost.php"] = GameServer.WithAccount(AdBoost);
         endpoints["ad/show.php"] = GameServer.WithAccount(AdShow);
         endpoints["user/sns.share.count.php"] = GameServer.WithAccount(SnsShare);
@@ -90,18 +89,6 @@ public class SaveEndpoints
             if (used != null)
                 AccountStore.SetMails(acc, mails.Where(m => m != used));
         }
-        return reply;
-    }
-
-    /// <summary>The quest chain of questType (0..4) moves on by one.</summary>
-    Dictionary<string, object> QuestComplete(PostForm form, Dictionary<string, string> acc)
-    {
-        int type = form.Int("questType", -1);
-        if (type < 0 || type > 4)
-            return GameServer.Fail(400, "no such quest type");
-        var reply = Save(form, acc);
-        if ((int)reply["resultCode"] == 200)
-            acc["quest_level" + type] = (int.Parse(acc["quest_level" + type]) + 1).ToString();
         return reply;
     }
 

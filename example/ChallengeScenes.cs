@@ -16,6 +16,13 @@ namespace Example
             builders["ClanAttack"] = BuildClanAttack;
             builders["TrainingAttack"] = BuildTrainingAttack;
             builders["Defense"] = BuildDefense;
+            // The Play Games boards: 0 story stages cleared, 1 best challenge level.
+            var loading = builders["Loading"];
+            builders["Loading"] = b =>
+            {
+                loading(b);
+                ((GooglePlayManager)b.Get("GooglePlayManager")).leaderboardIds = new[] { "leaderboard_0", "leaderboard_1" };
+            };
         }
 
         /// <summary>
@@ -104,10 +111,15 @@ namespace Example
             }
         }
 
-        /// <summary>The defense stage as DefenseManage has it: its counter plays "Danger" at the stage's limit.</summary>
+        /// <summary>
+        /// The defense stage as DefenseManage has it: a field wider than the screen (the camera
+        /// follows the hero; the side walls stay where the scene puts them) and a box counter.
+        /// </summary>
         static void BuildDefense(Builder b)
         {
             var m = ChallengeParts.Match<DefenseManage>(b, MapType.Timeattack, "Animator");
+            m.WallLeft.transform.position = new Vector3(-20, 0, 0);
+            m.WallRight.transform.position = new Vector3(20, 0, 0);
             m.etcTransform = b.Root("etc").transform;
             ChallengeParts.Set(m, "counttext", b.Child(b.Root("HudCanvas", "Canvas"), "counttext", "Text"));
         }

@@ -11,6 +11,12 @@ namespace Example
         /// </summary>
         static partial void MenuChallenge(Builder b)
         {
+            // The bottom bar's challenge tab (slot 5) opens the page once a mask can be got.
+            b.Then(() =>
+            {
+                var tab = Engine.Objects.First(o => o.name == "MenuBtn5");
+                if (tab.GetComponent<MenuBtn>() == null) tab.AddComponent<MenuBtn>().isChallenge = true;
+            });
             var entry = Engine.CreatePrefab("challengeList");
             entry.AddComponent<Text>();
             ChallengeParts.Set(b.Get("ChallengeManager"), "swiperListPrefab", entry.AddComponent<ChallengeList>());

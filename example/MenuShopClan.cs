@@ -42,6 +42,7 @@ namespace Example
             b.Then(() =>
             {
                 ((ClanTip)b.Get("ClanTip")).GetComponent<Canvas>().enabled = false;
+                // A chat row's name label is made when the row is (ChatList.Init).
                 clan.chatListPrefab.nameText = null;
                 clan.noClanWrap.SetActive(true);
                 clan.haveClanWrap.SetActive(false);

@@ -70,7 +70,7 @@ public class GameManager : MonoBehaviour
     static readonly int cryptoKey = new System.Random().Next(1, char.MaxValue);
 
     /// <summary> The member number players see and type in; the payment API uses it as user id. </summary>
-    public string MemberNoInDaeriApi { get { return MemberNo.ToString(); } }
+    public string MemberNoInRalvarenApi { get { return MemberNo.ToString(); } }
 
     /// <summary>
     /// Application.internetReachability reports no network at all.

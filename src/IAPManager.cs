@@ -215,13 +215,13 @@ public class IAPManager : MonoBehaviour, IStoreListener {
     /// Opens the loading panel, fetches a developer payload from the server, then starts the store
     /// purchase when the response arrives. buyIndex keeps the product in the meantime.
     /// </summary>
-    public void BuyProduct_Daeri(int produceIndex)
+    public void BuyProduct_Ralvaren(int produceIndex)
     {
         GameManager.Instance.purchaseLoadingPanelObj.SetActive(true);
         
         buyIndex = produceIndex;
 
-        GetGooglePayLoad(GameManager.Instance.MemberNoInDaeriApi, buyIndex, DataPackage.GetAt(produceIndex).price);
+        GetGooglePayLoad(GameManager.Instance.MemberNoInRalvarenApi, buyIndex, DataPackage.GetAt(produceIndex).price);
     }
 
     public void RestorePurchase()

@@ -64,11 +64,10 @@ public class MainChallengeManager : IngameManagerBase
 				Clear();
 			}
 			// Gives the fill ratio with 4-decimal precision, avoiding floats on the big number:
-			// score 250 of 1000 gives 250000000/1000 = 250000, and /10000 gives 25, which Clamp
-			// then caps at 1.
+			// score 250 of 1000 gives 2500000/1000 = 2500, and /10000 gives 0.25.
 			float rate = BigInteger.ToInt64(
 				BigInteger.Divide(
-					BigInteger.Multiply(mScore, BigInteger.million), boss.MaxScore)) / 10000f;
+					BigInteger.Multiply(mScore, new BigInteger(10000)), boss.MaxScore)) / 10000f;
 			rate = Mathf.Clamp(rate, 0, 1);
 			hpFillImage.fillAmount = rate;
 			scoretext.text = LocalizeManager.GetNumText(mScore);

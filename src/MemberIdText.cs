@@ -24,10 +24,10 @@ public class MemberIdText : MonoBehaviour
     IEnumerator Start()
     {
         yield return new WaitUntil(() => GameManager.Instance != null);
-        // A MemberNo of -1 is treated as not yet set. The text shows MemberNoInDaeriApi, not
+        // A MemberNo of -1 is treated as not yet set. The text shows MemberNoInRalvarenApi, not
         // MemberNo itself.
         yield return new WaitUntil(() => GameManager.Instance.MemberNo != -1);
 
-        idText.text = GameManager.Instance.MemberNoInDaeriApi;
+        idText.text = GameManager.Instance.MemberNoInRalvarenApi;
     }
 }

@@ -26,6 +26,6 @@ public class ShopDiaManager : SwiperManagerBase {
     }
 
     public void OnClickBuy() {
-        IAPManager.Instance.BuyProduct_Daeri(currentIndex);
+        IAPManager.Instance.BuyProduct_Ralvaren(currentIndex);
     }
 }

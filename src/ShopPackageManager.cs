@@ -63,12 +63,12 @@ public class ShopPackageManager : SwiperManagerBase {
         // localized alert is shown.
         if( currentClickPackage.data.type == DataPackage.Type.PACKAGE ) {
             if( DataPackage.remainSecondsByStartId( currentClickPackage.data.startAtId ) < 0 ) {
-                IAPManager.Instance.BuyProduct_Daeri( currentClickPackage.packageId );
+                IAPManager.Instance.BuyProduct_Ralvaren( currentClickPackage.packageId );
             } else {
                 GameManager.Instance.Alert( LocalizeManager.instance.GetString( 407 ) );
             }
         } else {
-            IAPManager.Instance.BuyProduct_Daeri( currentClickPackage.packageId );
+            IAPManager.Instance.BuyProduct_Ralvaren( currentClickPackage.packageId );
         }
     }
 

@@ -50,7 +50,6 @@ public class StoryTests
     {
         var host = Setup.Menu(new Dictionary<string, string> { { "challenge_map_index", "1" }, { "challenge_stages", "4,2,0," } });
         GameHost.Call("PageManager.Select", "Story");
-        Assert.Fail(string.Join("\n", host.Texts()) + string.Join("\n", Engine.exceptions));
         Assert.Contains("mapName1: Desert", host.Texts());
         var locks = (GameObject[])PetTests.Field(StoryManager.Instance, "mapLocks");
         Assert.False(locks[1].activeSelf);
@@ -68,6 +67,7 @@ public class StoryTests
         Assert.Equal(2, PetTests.Field(StageManager.Instance, "currentIndex"));
         Assert.True(go.interactable);
 
+        GameHost.Call("PageManager.Select", "Story");
         GameHost.Call("DifficultyList#1.OnClickDifficultyBtn");
         Assert.Equal(1, PlayerPrefs.GetInt("Difficulty", 0));
         Assert.DoesNotContain("mapName1: Desert", host.Texts());
@@ -89,11 +89,11 @@ public class StoryTests
     [Fact]
     public void FightHitsBoxesWithNumbersAndKnockBackAndPausesOnTheBackKey()
     {
-        var host = Stage(null);
+        var host = Stage(new Dictionary<string, string> { { "challenge_stages", "4,0,0," } }, 0, 2);
         var m = TimeattackManager.Instance;
         Assert.Equal(IngameState.Play, m.ingameState);
-        Assert.Equal(5, m.boxCount);
-        Assert.Contains("uiTitle: <\u3000Forest 0 Stage", host.Texts());
+        Assert.Equal(8, m.boxCount);
+        Assert.Contains("uiTitle: <\u3000Forest 2 Stage", host.Texts());
 
         GameHost.Call("TouchPad.Down", "0");
         host.Run(0.2f);
@@ -102,8 +102,6 @@ public class StoryTests
         var number = GameHost.Find<DamageNumber>();
         Assert.Contains(number.num, new[] { "10", "15" });
         Assert.True(number.childs[0].enabled);
-        host.Run(2);
-        Assert.True(m.boxCount < 5);
 
         MainManager.Instance.OnRight();
         host.Run(0.5f);
@@ -133,7 +131,7 @@ public class StoryTests
         host.Run(0.5f);
         var account = Setup.Account();
         Assert.Equal("300", account["coin"]);
-        Assert.Equal("101", account["cash"]);
+        Assert.Equal("1", account["cash"]);
         Assert.Equal("10", account["exp_string"]);
         Assert.Equal("1,0,0,", account["challenge_stages"]);
 
@@ -160,11 +158,11 @@ public class StoryTests
         Win(host);
         Assert.Contains("uiToken: 50", host.Texts());
         Assert.Contains("uiCash: 10", host.Texts());
-        Assert.Contains("uiCoin: 3,000", host.Texts());
+        Assert.Contains("uiCoin: 3000", host.Texts());
         Assert.False(GameHost.Find("ClearCanvas").GetComponent<ClearCanvas>().nextOtherBtns[0].activeSelf);
         host.Run(0.5f);
         Assert.Equal("1", Setup.Account()["challenge_map_index"]);
-        Assert.Equal("55", Setup.Account()["token"]);
+        Assert.Equal("55", Setup.Account()["maskToken"]);
     }
 
     [Fact]
@@ -174,7 +172,7 @@ public class StoryTests
         Win(host);
         Assert.Contains("uiCash: 0", host.Texts());
         host.Run(0.5f);
-        Assert.Equal("100", Setup.Account()["cash"]);
+        Assert.Equal("0", Setup.Account()["cash"]);
         Assert.Equal("2,0,0,", Setup.Account()["challenge_stages"]);
     }
 

@@ -159,26 +159,7 @@ namespace Example
                     Btn(fail.normalObj, "BtnLobby", m.GoLobby);
                     Btn(fail.normalObj, "BtnRetry", m.Retry);
                 });
-                m.keyWrap = b.Root("KeyWrap");
-                var btn = Engine.CreatePrefab("btnSkill");
-                btn.AddComponent<RectTransform>();
-                btn.AddComponent<BoxCollider2D>();
-                m.btnSkill = btn.AddComponent<BtnSkill>();
-                foreach (var image in new[] { "inner", "cooldown", "cooldown_in" })
-                    Set(m.btnSkill, image, StoryParts.Child(btn, image).AddComponent<Image>());
-                m.WallLeft = b.Root("WallLeft");
-                m.WallRight = b.Root("WallRight");
-                m.WallBottom = b.Root("WallBottom");
-                m.WallTop = b.Root("WallTop");
-                foreach (var wall in new[] { m.WallLeft, m.WallRight })
-                {
-                    wall.layer = 10;
-                    wall.AddComponent<BoxCollider2D>().size = new Vector2(1, 20);
-                }
-                m.gameObject.AddComponent<Ground>().match = m;
-                b.Root("Joystick", "Joystick.JoystickHelper");
-                b.Root("SkillTouch", "SkillTouch");
-                b.Root("TouchPad").AddComponent<TouchPad>().match = m;
+                StoryParts.Field(b, m);
                 var pets = (PetIngameManager)b.Root("PetIngameManager", "PetIngameManager").GetComponent<PetIngameManager>();
                 // The pet in play is picked by Setting, not held by the scene.
                 b.Then(() => { UnityEngine.Object.DestroyImmediate(pets.currentPet.gameObject); pets.currentPet = null; });

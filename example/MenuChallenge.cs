@@ -43,20 +43,7 @@ namespace Example
                 void LateUpdate()
                 {
                     var auto = GetComponent<AutoManager>();
-                    float floor = MainManager.Instance.charactor.transform.position.y;
-                    float left = auto.WallLeft.transform.position.x, right = auto.WallRight.transform.position.x;
-                    foreach (var go in Engine.Objects)
-                    {
-                        var body = go.GetComponent<Rigidbody2D>();
-                        if (body == null || body.bodyType != RigidbodyType2D.Dynamic || !go.activeInHierarchy) continue;
-                        Vector3 p = go.transform.position;
-                        Vector2 v = body.velocity;
-                        if (p.y < floor) { p.y = floor; v.y = Mathf.Max(v.y, 0); }
-                        if (p.x < left) { p.x = left; v.x = Mathf.Max(v.x, 0); }
-                        if (p.x > right) { p.x = right; v.x = Mathf.Min(v.x, 0); }
-                        go.transform.position = p;
-                        body.velocity = v;
-                    }
+                    Ground.Keep(MainManager.Instance.charactor.transform.position.y, auto.WallLeft.transform.position.x, auto.WallRight.transform.position.x);
                 }
             }
         }

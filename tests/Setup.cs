@@ -27,6 +27,8 @@ static class Setup
         GameHost.Server.Clock = () => new DateTime(2026, 12, 1, 10, 0, 0);
         if (account != null) GameHost.Server.CreateAccount(Server, Device, account);
         host.Run(2);
+        // The game's clock follows the server's (as on resume), so no real hour reaches the hot-time check.
+        GameHost.Call("TimeCheckManager.OnApplicationPause", "False");
         GameHost.Call("LoadingManager2.StartLoading");
         for (int i = 0; i < 30 && host.Scene != "NewMenu"; i++) host.Run(1);
         host.Run(1);

@@ -58,7 +58,7 @@ public class BoxTests
         Assert.Equal("ObtainMask", GameHost.Find<ObtainMaskManager>().GetComponent<UnityEngine.Animator>().currentState);
         Assert.False(ObtainMaskManager.Instance.loadingPanel.activeSelf);
 
-        DeckTests.Reload();
+        Setup.Reload();
         Assert.Equal(2, DataObtainMask.Count);
     }
 

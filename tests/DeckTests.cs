@@ -1,3 +1,4 @@
+using static Setup;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -5,24 +6,6 @@ using Xunit;
 /// <summary>Decks (switch, buy), the skill grid and the stat-point cards (level up, reset).</summary>
 public class DeckTests
 {
-    /// <summary>The next start of the game on the same server store.</summary>
-    public static GameHost Reload()
-    {
-        var host = GameHost.Start();
-        host.Run(2);
-        GameHost.Call("LoadingManager2.StartLoading");
-        for (int i = 0; i < 30 && host.Scene != "NewMenu"; i++) host.Run(1);
-        host.Run(1);
-        return host;
-    }
-
-    static Dictionary<string, string> Fields(params string[] kv)
-    {
-        var d = new Dictionary<string, string>();
-        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-        return d;
-    }
-
     static string AlertText => GameManager.Instance.alertText.text;
     static Sprite Slot(int i) => SkillManager.Instance.usedSkillImages[i].sprite;
 

@@ -1,3 +1,4 @@
+using static Setup;
 using Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -7,27 +8,9 @@ using Xunit;
 /// <summary>The menu scene: home, pages, map choice, back key, alerts, nickname, settings, screen guard, member id, cafe link.</summary>
 public class MenuTests
 {
-    static Dictionary<string, string> Fields(params string[] kv)
-    {
-        var d = new Dictionary<string, string>();
-        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-        return d;
-    }
-
     static GameManager Game => GameManager.Instance;
     static string Page => PageManager.Instance.currentPage.name;
     static string Str(int id) => LocalizeManager.instance.GetString(id);
-
-    /// <summary>The next start of the game on the same server store.</summary>
-    static GameHost Reload()
-    {
-        var host = GameHost.Start();
-        host.Run(2);
-        GameHost.Call("LoadingManager2.StartLoading");
-        for (int i = 0; i < 30 && host.Scene != "NewMenu"; i++) host.Run(1);
-        host.Run(1);
-        return host;
-    }
 
     /// <summary>Back into the menu scene, as after a match.</summary>
     static void Reenter(GameHost host)

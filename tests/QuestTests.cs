@@ -1,3 +1,4 @@
+using static Setup;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -5,13 +6,6 @@ using Xunit;
 /// <summary>Play-type quests: built at loading, the stored one started in the menu, their goals, the alert and the quest page.</summary>
 public class QuestTests
 {
-    static Dictionary<string, string> Fields(params string[] kv)
-    {
-        var d = new Dictionary<string, string>();
-        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-        return d;
-    }
-
     static PlayTypeQuestDataManager Quests => PlayTypeQuestDataManager.Instance;
     static PlayTypeQuest Current => Quests.playTypeQuestList[Quests.CurrentQuestIndex];
 

@@ -66,7 +66,7 @@ public class RuneTests
         host.Run(1);
         Assert.Equal("13,2,1,3,3,-1", Stored[5]);
 
-        PetTests.Reload();
+        Setup.Reload();
         Assert.Equal(1, DeckManager.deckIndex);
         Assert.Equal(1.8f, Eff(3, "주먹의힘"), 3);
     }
@@ -91,7 +91,7 @@ public class RuneTests
         Assert.StartsWith("7,0,", Stored[1]);
         Assert.Equal("1", Stored[3].Split(',')[1]);
 
-        PetTests.Reload();
+        Setup.Reload();
         Assert.Equal(new[] { 1, 0, 2, 1 }, RuneManager.dataObtainRuneList.Select(r => r.grade));
     }
 

@@ -26,6 +26,14 @@ static class Setup
         GameHost.Server.Accounts.Clear();
         GameHost.Server.Clock = () => new DateTime(2026, 12, 1, 10, 0, 0);
         if (account != null) GameHost.Server.CreateAccount(Server, Device, account);
+        return Load(host);
+    }
+
+    /// <summary>The next start of the game on the same server store.</summary>
+    public static GameHost Reload() => Load(GameHost.Start());
+
+    static GameHost Load(GameHost host)
+    {
         host.Run(2);
         // The game's clock follows the server's (as on resume), so no real hour reaches the hot-time check.
         GameHost.Call("TimeCheckManager.OnApplicationPause", "False");
@@ -33,6 +41,14 @@ static class Setup
         for (int i = 0; i < 30 && host.Scene != "NewMenu"; i++) host.Run(1);
         host.Run(1);
         return host;
+    }
+
+    /// <summary>Account fields from name, value pairs.</summary>
+    public static Dictionary<string, string> Fields(params string[] kv)
+    {
+        var d = new Dictionary<string, string>();
+        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
+        return d;
     }
 
     public static Dictionary<string, string> Account() => GameHost.Server.GetAccount(Server, Device);

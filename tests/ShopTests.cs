@@ -1,3 +1,4 @@
+using static Setup;
 using System.Reflection;
 using Example;
 using UnityEngine.Purchasing;
@@ -6,13 +7,6 @@ using Xunit;
 /// <summary>The diamond and package shops (in-app purchase), boost timers, ads and the get-diamonds canvas.</summary>
 public class ShopTests
 {
-    static Dictionary<string, string> Fields(params string[] kv)
-    {
-        var d = new Dictionary<string, string>();
-        for (int i = 0; i < kv.Length; i += 2) d[kv[i]] = kv[i + 1];
-        return d;
-    }
-
     /// <summary>Server seconds (UserEndpoints' clock) this far from now.</summary>
     static string Later(int seconds) => (UserEndpoints.Unix(GameHost.Server.Now) + seconds).ToString();
 

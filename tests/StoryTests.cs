@@ -1,3 +1,4 @@
+using static Setup;
 using Example;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,16 +32,6 @@ public class StoryTests
             else if (hero.position.x < -8 || i == 0) MainManager.Instance.OnRight();
             host.Run(0.5f);
         }
-    }
-
-    static GameHost Reload()
-    {
-        var host = GameHost.Start();
-        host.Run(2);
-        GameHost.Call("LoadingManager2.StartLoading");
-        for (int i = 0; i < 30 && host.Scene != "NewMenu"; i++) host.Run(1);
-        host.Run(1);
-        return host;
     }
 
     static bool Shown(string canvas) => GameHost.Find(canvas).GetComponent<Canvas>().enabled;

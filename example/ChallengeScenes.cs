@@ -1,3 +1,4 @@
+// The challenge, clan raid, training and defense scenes; ClipEvent stands in for an animation clip's event.
 using UnityEngine;
 using UnityEngine.UI;
 

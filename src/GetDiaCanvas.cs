@@ -1,6 +1,3 @@
-using System.Collections;
-using System.Collections.Generic;
-using GarvaDex;
 using UnityEngine;
 
 /// <summary>
@@ -45,26 +42,10 @@ public class GetDiaCanvas : MonoBehaviour
     public void ShareSns()
     {
         Application.OpenURL(Const.URL_BASE + Const.URL_SNS_SHARE);
-        StartCoroutine(IeShareCount());
-    }
-
-    IEnumerator IeShareCount()
-    {
-        NETForm form = new NETForm();
-        form.AddFieldWithChecksum(Const.MB_NO, GameManager.Instance.MemberNo);
-        form.AddFieldWithChecksum(Const.TOKEN, GameManager.Instance.Token);
-        form.AddChecksum();
-
-        WWW www = new WWW(Const.URL_BASE + Const.URL_USER_SNS, form);
-        yield return www;
-
-        var result = MiniJson.Deserialize(www.text) as Dictionary<string, object>;
-        if (result == null || !result.ContainsKey(Const.RESULT_CODE) || !result[Const.RESULT_CODE].ToString().Equals("200"))
+        NetworkingManager.Instance.SnsShareCount(reply =>
         {
-            yield break;
-        }
-        GameManager.Instance.Cash = int.Parse(result[Const.REMAIN_CASH].ToString());
-        GameManager.Instance.snsSharedCount = int.Parse(result["sns_share_count"].ToString());
-        ToggleSns();
+            GameManager.Instance.snsSharedCount = int.Parse(reply["sns_share_count"].ToString());
+            ToggleSns();
+        });
     }
 }

@@ -195,6 +195,42 @@ public class NetworkingManager : MonoBehaviour
             GameManager.Instance.Cash += needCash;
         });
     }
+
+    /// <summary>
+    /// Another player's record (the same keys as load.php); target_mb_no is the looked-up member,
+    /// mb_no the asking player, as in every request.
+    /// </summary>
+    public void GetMember(int targetMbNo, Action<Dictionary<string, object>> onGot)
+    {
+        NETForm form = MemberForm();
+        form.AddFieldWithChecksum("target_mb_no", targetMbNo);
+        Post(Const.GET_MEMBER_URL, form, (result, text) => onGot(result));
+    }
+
+    /// <summary>
+    /// The boost ad was watched; the server keeps the boost time for the next login.
+    /// </summary>
+    public void AdShowBoost()
+    {
+        Post(Const.URL_AD_SHOW_BOOST, MemberForm(), null, null, true);
+    }
+
+    /// <summary>
+    /// The diamond ad was watched; the server pays within the day's count and answers the next wait
+    /// and the count.
+    /// </summary>
+    public void AdShow(Action<Dictionary<string, object>> onPaid)
+    {
+        Post(Const.URL_AD_SHOW, MemberForm(), (result, text) => onPaid(result));
+    }
+
+    /// <summary>
+    /// The SNS share is counted (the first one pays).
+    /// </summary>
+    public void SnsShareCount(Action<Dictionary<string, object>> onCounted)
+    {
+        Post(Const.URL_USER_SNS, MemberForm(), (result, text) => onCounted(result), null, true);
+    }
     #endregion
 
     #region 저장

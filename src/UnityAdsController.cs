@@ -1,6 +1,3 @@
-using System.Collections;
-using System.Collections.Generic;
-using GarvaDex;
 using UnityEngine;
 using UnityEngine.Advertisements;
 
@@ -87,21 +84,7 @@ public class UnityAdsController : MonoBehaviour
         }
         remainSecondsBoost = Const.ADS_BOOST_DURATION_SECONDS;
         showCount++;
-        StartCoroutine(IeSaveBoost());
-    }
-
-    /// <summary>
-    /// Tells the server the boost ad was watched, so the boost time comes back with the next login.
-    /// </summary>
-    IEnumerator IeSaveBoost()
-    {
-        NETForm form = new NETForm();
-        form.AddFieldWithChecksum(Const.MB_NO, GameManager.Instance.MemberNo);
-        form.AddFieldWithChecksum(Const.TOKEN, GameManager.Instance.Token);
-        form.AddChecksum();
-
-        WWW www = new WWW(Const.URL_BASE + Const.URL_AD_SHOW_BOOST, form);
-        yield return www;
+        NetworkingManager.Instance.AdShowBoost();
     }
 
     /// <summary>
@@ -122,37 +105,12 @@ public class UnityAdsController : MonoBehaviour
     {
         if (result == ShowResult.Finished)
         {
-            StartCoroutine(IeSaveDia());
+            // The server's reply brings the diamonds, the next wait and the day's count.
+            NetworkingManager.Instance.AdShow(reply =>
+            {
+                remainSecondsRewardDia = int.Parse(reply["show_ads_date"].ToString());
+                showCount = int.Parse(reply[Const.SHOWADSCOUNT].ToString());
+            });
         }
-    }
-
-    /// <summary>
-    /// The server pays the ad's diamonds within the day's count and answers the next wait and the
-    /// count; a refused ad shows the server's error.
-    /// </summary>
-    IEnumerator IeSaveDia()
-    {
-        NETForm form = new NETForm();
-        form.AddFieldWithChecksum(Const.MB_NO, GameManager.Instance.MemberNo);
-        form.AddFieldWithChecksum(Const.TOKEN, GameManager.Instance.Token);
-        form.AddChecksum();
-
-        WWW www = new WWW(Const.URL_BASE + Const.URL_AD_SHOW, form);
-        yield return www;
-
-        var result = MiniJson.Deserialize(www.text) as Dictionary<string, object>;
-        if (result == null || !result.ContainsKey(Const.RESULT_CODE))
-        {
-            NetworkingManager.Instance.NetworkError();
-            yield break;
-        }
-        if (!result[Const.RESULT_CODE].ToString().Equals("200"))
-        {
-            GameManager.Instance.Alert(result[Const.ERROR].ToString());
-            yield break;
-        }
-        GameManager.Instance.Cash = int.Parse(result[Const.REMAIN_CASH].ToString());
-        remainSecondsRewardDia = int.Parse(result["show_ads_date"].ToString());
-        showCount = int.Parse(result[Const.SHOWADSCOUNT].ToString());
     }
 }

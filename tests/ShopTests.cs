@@ -36,10 +36,14 @@ public class ShopTests
         var texts = host.Texts();
         foreach (var name in new[] { "Gems S", "Gems M", "Gems L", "Gems XL", "Gems XXL", "Gems Max" })
             Assert.Contains("textName: " + name, texts);
+        // The store's price of the card in view, from data/prices.txt.
+        GameHost.Call("ShopDiaManager.Go", "3");
+        Assert.Equal("₩11,000", GameHost.Find<ShopDiaManager>().BtnBuyText.text);
 
         GameHost.Call("PageManager.Select", "ShopPackage");
         GameHost.Call("ShopPackageManager.OnClickInfo");
         texts = host.Texts();
+        Assert.Equal("₩5,500", GameHost.Find<ShopPackageManager>().BtnInfoBuyText.text);
         foreach (var t in new[] { "infoTitle: Starter Pack", "infoDiaValue: 300", "infoMaskTokenValue: 100", "giftBoxName: Mask Box", "delayInfoText: Lasts 1 days" })
             Assert.Contains(t, texts);
         // Coin x3: no gift box, the coin booster, a week.
@@ -62,6 +66,12 @@ public class ShopTests
         GameHost.Call("ShopDiaManager.OnClickBuy");
         host.Run(1);
         Assert.Equal(50, GameManager.Instance.Cash);
+        Assert.Equal("50", Setup.Account()["cash"]);
+        Assert.Equal("0", Setup.Account()["buy_cash"]);
+        // Rewarding directly, with no verified purchase, is refused by the server.
+        GameHost.Call("IAPManager.PushReward", "5");
+        host.Run(1);
+        Assert.Equal("no verified purchase", GameManager.Instance.alertText.text);
         Assert.Equal("50", Setup.Account()["cash"]);
         Assert.Equal("0", Setup.Account()["buy_cash"]);
     }

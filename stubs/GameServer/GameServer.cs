@@ -16,7 +16,7 @@ public class GameServer
     readonly object sync = new object();
     readonly Dictionary<string, Endpoint> endpoints = new Dictionary<string, Endpoint>();
     readonly AccountStore accountStore = new AccountStore();
-    readonly PaymentEndpoints payment;
+    internal readonly PaymentEndpoints payment;
     HttpListener listener;
     Thread thread;
 

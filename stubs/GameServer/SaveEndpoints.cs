@@ -1,6 +1,6 @@
 // Stand-in of the game's server: save endpoints. Every save (stage/save.php, mask|glove|cape|pet|rune/save.php,
 // box/open.php, mail/reward.php, ...) stores the posted state, applies the reward*/need* amounts and answers
-// the REMAIN_* balances; deck, billing, box and ad saves do a little more.
+// the REMAIN_* balances; deck, billing, box and ad saves do a little more. Billing pays only a verified purchase.
 public class SaveEndpoints
 {
     readonly GameServer server;
@@ -56,9 +56,12 @@ public class SaveEndpoints
         return reply;
     }
 
-    /// <summary>A paid package: its rewards, its timer slot (startAtId 1..6, seconds) and the purchase totals.</summary>
+    /// <summary>A paid package: its rewards, its timer slot (startAtId 1..6, seconds) and the purchase totals; refused
+    /// unless the payment REST verified a purchase of that package by this member.</summary>
     Dictionary<string, object> BuyInApp(PostForm form, Dictionary<string, string> acc)
     {
+        if (!server.payment.TakeVerified(acc["mb_no"], form.Int("packageId", -1)))
+            return GameServer.Fail(402, "no verified purchase");
         var reply = Save(form, acc);
         if ((int)reply["resultCode"] != 200)
             return reply;

@@ -1,7 +1,9 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a store that answers unpaid; only a test's own switch (UnityPurchasing.testPays) pays.
+// Its catalog's price strings come from <GAME_DATA>/prices.txt (product id, tab, price; one a line).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine.Purchasing
 {
@@ -121,6 +123,12 @@ namespace UnityEngine.Purchasing
         {
             var store = new Store(listener);
             foreach (string id in builder.productIds) store.products.WithID(id);
+            string prices = Path.Combine(Resources.DataFolder, "prices.txt");
+            foreach (string line in File.Exists(prices) ? File.ReadAllLines(prices) : new string[0])
+            {
+                string[] f = line.Split('\t');
+                if (f.Length == 2 && builder.productIds.Contains(f[0])) store.products.WithID(f[0]).metadata.localizedPriceString = f[1];
+            }
             listener.OnInitialized(store, store);
         }
 

@@ -13,11 +13,13 @@ namespace UnityEngine
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
         static string root;
 
-        static string Root
+        static string Root { get { return root ?? (root = Path.Combine(DataFolder, "Resources")); } }
+
+        /// <summary>The data folder: GAME_DATA, else the nearest data/ holding Resources.</summary>
+        internal static string DataFolder
         {
             get
             {
-                if (root != null) return root;
                 string data = Environment.GetEnvironmentVariable("GAME_DATA");
                 if (string.IsNullOrEmpty(data))
                     foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
@@ -26,7 +28,7 @@ namespace UnityEngine
                             if (Directory.Exists(Path.Combine(d.FullName, "data", "Resources"))) data = Path.Combine(d.FullName, "data");
                         if (data != null) break;
                     }
-                return root = Path.Combine(data ?? "data", "Resources");
+                return data ?? "data";
             }
         }
 

@@ -17,13 +17,14 @@ namespace Example
         {
             if (Environment.GetEnvironmentVariable("GAME_DATA") == null)
                 Environment.SetEnvironmentVariable("GAME_DATA", FindData());
-            if (Server == null)
+            // With GAME_SERVER set, the start joins that running server (a second device) and starts none.
+            if (Server == null && Environment.GetEnvironmentVariable("GAME_SERVER") == null)
             {
                 int port = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "0");
                 Server = new GameServer(Environment.GetEnvironmentVariable("GAME_DATA"), port, Environment.GetEnvironmentVariable("GAME_DB"));
                 Server.Start();
             }
-            Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + Server.Port);
+            if (Server != null) Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + Server.Port);
             Engine.Reset();
             SceneManager.sceneBuilder = Scenes.Build;
             Engine.LoadSceneNow(scene);
@@ -158,6 +159,7 @@ namespace Example
                 var head = s.Split('#');
                 return Find(head[0], head.Length > 1 ? int.Parse(head[1]) : 0);
             }
+            if (!type.IsValueType) return null;
             return System.Convert.ChangeType(s, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 

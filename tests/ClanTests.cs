@@ -104,7 +104,10 @@ public class ClanTests
         GameHost.Call("ClanManager.FindOpen");
         host.Run(1);
         var rows = Page.joinListTransform.GetComponentsInChildren<ClanList>();
-        Assert.Equal(open.clan_id, Assert.Single(rows).clan_id);
+        // The full clan is not listed; the one above the player's level is, without Join.
+        Assert.Equal(2, rows.Length);
+        Assert.False(rows.Single(r => r.clan_id != open.clan_id).btnJoin.activeSelf);
+        rows = rows.Where(r => r.clan_id == open.clan_id).ToArray();
         Assert.True(rows[0].btnJoin.activeSelf);
 
         rows[0].OnClickJoin();
@@ -258,12 +261,31 @@ public class ClanTests
     }
 
     [Fact]
+    public void ASecondStartWithGameServerSetPlaysOnTheRunningServer()
+    {
+        Found();
+        var running = GameHost.Server;
+        GameHost.Server = null;
+        try
+        {
+            var host = LoginAs("device-0002");
+            Assert.Null(GameHost.Server);
+            GameHost.Call("ClanManager.FindOpen");
+            host.Run(1);
+            Assert.Equal("Wolves", running.GetClan(Assert.Single(Page.joinListTransform.GetComponentsInChildren<ClanList>()).clan_id).name);
+        }
+        finally { GameHost.Server = running; }
+    }
+
+    [Fact]
     public void AMemberRowOpensThatPlayersProfile()
     {
         var host = Found();
         Other("device-0002", "Bob", Mine);
         host.Run(5);
-        Members.Single(m => m.nickname == "Bob").OnPointerClick(null);
+        Assert.Equal("Bob", Members[1].nickname);
+        // As the command loop taps a row: the PointerEventData parameter is passed as null.
+        Assert.Equal("called ClanMemberList#1.OnPointerClick", Assert.Single(host.Command("call ClanMemberList#1.OnPointerClick null")));
         host.Run(1);
         Assert.True(UserProfile.Instance.rootCanvas.enabled);
         Assert.Contains("nicknameText: Bob", host.Texts());

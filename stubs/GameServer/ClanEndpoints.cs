@@ -58,12 +58,11 @@ public class ClanEndpoints
         return clans.ToJson(clan, acc, form.Int("prev_chat_id"), server.Now);
     }
 
-    /// <summary>Clans of this server the player may join: not full, min_level met (-1 = closed).</summary>
+    /// <summary>Open clans of this server (min_level -1 = closed) that are not full; the client hides Join below a clan's min_level.</summary>
     Dictionary<string, object> JoinList(PostForm form, Dictionary<string, string> acc)
     {
-        int level = int.Parse(acc["level"]);
         var list = clans.All.Values.Where(c => c.server == acc["server"] && c.members.Count < c.member_max_count
-            && c.min_level >= 0 && c.min_level <= level && c.clan_id.ToString() != acc["clan_id"]).Take(20);
+            && c.min_level >= 0 && c.clan_id.ToString() != acc["clan_id"]).Take(20);
         return new Dictionary<string, object>
         {
             { "resultCode", 200 }, { "clans", list.Select(c => clans.ToJson(c, null, int.MaxValue, server.Now)).ToList() },

@@ -51,12 +51,12 @@ public class AutoManager : MonoBehaviour
 
     /// <summary>
     /// Fills the icons from the current deck's skill slots and picks again the skill saved under
-    /// Const.AutoUsedSkillIndexKey, if it is still in the deck.
+    /// Const.AutoUsedSkillIndexKey, if it is in the deck; else the pick stays on its icon.
     /// </summary>
     public void SettingSkills()
     {
         int savedIndex = PlayerPrefs.GetInt(Const.AutoUsedSkillIndexKey, -1);
-        SkillIcon.SetSelected(null);
+        SkillIcon picked = SkillIcon.selectedSkillIcon;
 
         for (int i = 0; i < skillIcons.Length; i++)
         {
@@ -64,9 +64,10 @@ public class AutoManager : MonoBehaviour
             skillIcons[i].Init(skill);
             if (skill != null && skill.index == savedIndex)
             {
-                SkillIcon.SetSelected(skillIcons[i]);
+                picked = skillIcons[i];
             }
         }
+        SkillIcon.SetSelected(picked);
     }
 
     public void Close()

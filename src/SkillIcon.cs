@@ -19,12 +19,12 @@ public class SkillIcon : MonoBehaviour
     float cooldownTime;
 
     /// <summary>
-    /// A null skill hides the icon.
+    /// A null skill hides the icon; a hidden icon stays cooling, so auto play never casts it.
     /// </summary>
     public void Init(DataSkill s)
     {
         data = s;
-        isCool = false;
+        isCool = data == null;
         cooldown_in.fillAmount = 0;
         selectImg.enabled = false;
         if (data == null)
@@ -37,20 +37,12 @@ public class SkillIcon : MonoBehaviour
     }
 
     /// <summary>
-    /// Tapping the picked icon again clears the pick.
+    /// Once made, the pick only moves: Player_AI waits on it.
     /// </summary>
     public void Select()
     {
-        if (selectedSkillIcon == this)
-        {
-            SetSelected(null);
-            PlayerPrefs.SetInt(Const.AutoUsedSkillIndexKey, -1);
-        }
-        else
-        {
-            SetSelected(this);
-            PlayerPrefs.SetInt(Const.AutoUsedSkillIndexKey, data.index);
-        }
+        SetSelected(this);
+        PlayerPrefs.SetInt(Const.AutoUsedSkillIndexKey, data.index);
     }
 
     public static void SetSelected(SkillIcon icon)

@@ -173,8 +173,29 @@ public class RaidTests
             Assert.False(anim.GetBool("keydown"));
             Assert.Equal(0f, body.velocity.x);
         }
+    }
+
+    [Fact]
+    public void AutoPlayKeepsCastingAfterThePickIsTappedAgainAndTheDeckChangesAndBack()
+    {
+        var host = Setup.Menu(Setup.Fields("skill_unlock_level", "2", "skill_level_array", "0,0,0", "skill_used_array", "2,-1",
+            "skill_used_array2", "-1,-1", "max_deck_index", "1"));
+        GameHost.Call("NewMenuManager.OpenAutoView");
         GameHost.Call("SkillIcon#0.Select");
-        Assert.Null(SkillIcon.selectedSkillIcon);
-        Assert.Equal(-1, PlayerPrefs.GetInt(Const.AutoUsedSkillIndexKey, 0));
+        host.Run(0.5f);
+        GameHost.Call("SkillIcon#0.Select");
+        GameHost.Call("DeckManager.SelectDeck", "1");
+        host.Run(3);
+        GameHost.Call("DeckManager.SelectDeck", "0");
+        var icon = GameHost.Find<SkillIcon>();
+        Assert.Equal(icon, SkillIcon.selectedSkillIcon);
+        // Each cast refills the cooldown image.
+        int casts = 0;
+        for (float fill = icon.cooldown_in.fillAmount, i = 0; i < 200; i++, fill = icon.cooldown_in.fillAmount)
+        {
+            host.Run(0.1f);
+            if (icon.cooldown_in.fillAmount > fill) casts++;
+        }
+        Assert.True(casts >= 2, casts + " casts");
     }
 }

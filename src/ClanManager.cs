@@ -434,7 +434,7 @@ public class ClanManager : MonoBehaviour
     /// </summary>
     public void Expand()
     {
-        if (clanJsonData != null && priceForExpandMember > clanJsonData.dia)
+        if (priceForExpandMember > clanJsonData.dia)
         {
             GameManager.Instance.audioCancel.Play();
             GameManager.Instance.Alert(LocalizeManager.instance.GetString(33));

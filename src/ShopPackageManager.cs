@@ -61,7 +61,9 @@ public class ShopPackageManager : SwiperManagerBase {
     public void OnClickBuy() {
         // Timed packages can only be bought once remainSecondsByStartId is negative; otherwise a
         // localized alert is shown.
-        if( currentClickPackage.data.type == DataPackage.Type.PACKAGE ) {
+        if( currentPackage.data.type == DataPackage.Type.PACKAGE ) {
+            // The type is read from the centred card, but the timer and product come from the card
+            // last opened in info.
             if( DataPackage.remainSecondsByStartId( currentClickPackage.data.startAtId ) < 0 ) {
                 IAPManager.Instance.BuyProduct_Ralvaren( currentClickPackage.packageId );
             } else {

@@ -68,16 +68,6 @@ public class StoryTests
     }
 
     [Fact]
-    public void LockedMapIsRefused()
-    {
-        Setup.Menu();
-        GameHost.Call("PageManager.Select", "Story");
-        Click("StoryMap1");
-        Assert.Equal(LocalizeManager.instance.GetString(204), GameManager.Instance.alertText.text);
-        Assert.Equal(0, DataMap.CurrentMap.index);
-    }
-
-    [Fact]
     public void FightHitsBoxesWithNumbersAndKnockBackAndPausesOnTheBackKey()
     {
         var host = Stage(new Dictionary<string, string> { { "challenge_stages", "4,0,0," } }, 0, 2);

@@ -1,5 +1,5 @@
 // Stand-in for the ad SDKs (Google Mobile Ads, Unity Ads) and the Igaworks LiveOps plugin: nothing is shown;
-// an interstitial reports closed, a rewarded ad reports watched to the end, LiveOps does nothing.
+// an interstitial reports closed, a rewarded ad reports watched to the end, LiveOps prints the popup asked for.
 using System;
 using System.Collections.Generic;
 
@@ -63,7 +63,7 @@ namespace IgaworksUnityAOS
     {
         public static class LiveOps
         {
-            public static void showPopUp(string spaceKey) { }
+            public static void showPopUp(string spaceKey) { Console.WriteLine("LiveOps.showPopUp " + spaceKey); }
         }
     }
 

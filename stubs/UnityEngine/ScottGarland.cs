@@ -11,7 +11,6 @@ namespace ScottGarland
         public static readonly BigInteger one = new BigInteger(1);
         public static readonly BigInteger nOne = new BigInteger(-1);
         public static readonly BigInteger hundred = new BigInteger(100);
-        public static readonly BigInteger million = new BigInteger(1000000);
 
         readonly NBig value;
 

@@ -16,7 +16,7 @@ namespace Example
         public static GameHost Start(string scene = "Loading")
         {
             if (Environment.GetEnvironmentVariable("GAME_DATA") == null)
-                Environment.SetEnvironmentVariable("GAME_DATA", FindData());
+                Environment.SetEnvironmentVariable("GAME_DATA", Resources.DataFolder);
             // With GAME_SERVER set, the start joins that running server (a second device) and starts none.
             if (Server == null && Environment.GetEnvironmentVariable("GAME_SERVER") == null)
             {
@@ -29,14 +29,6 @@ namespace Example
             SceneManager.sceneBuilder = Scenes.Build;
             Engine.LoadSceneNow(scene);
             return new GameHost();
-        }
-
-        static string FindData()
-        {
-            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-                for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
-                    if (Directory.Exists(Path.Combine(d.FullName, "data", "Resources"))) return Path.Combine(d.FullName, "data");
-            return "data";
         }
 
         public void Stop()

@@ -16,7 +16,7 @@ namespace UnityEngine
         static string Root { get { return root ?? (root = Path.Combine(DataFolder, "Resources")); } }
 
         /// <summary>The data folder: GAME_DATA, else the nearest data/ holding Resources.</summary>
-        internal static string DataFolder
+        public static string DataFolder
         {
             get
             {

@@ -191,8 +191,9 @@ public class RaidTests
         Assert.Equal(icon, SkillIcon.selectedSkillIcon);
         // Each cast refills the cooldown image.
         int casts = 0;
-        for (float fill = icon.cooldown_in.fillAmount, i = 0; i < 200; i++, fill = icon.cooldown_in.fillAmount)
+        for (int i = 0; i < 200; i++)
         {
+            float fill = icon.cooldown_in.fillAmount;
             host.Run(0.1f);
             if (icon.cooldown_in.fillAmount > fill) casts++;
         }

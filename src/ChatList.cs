@@ -94,7 +94,7 @@ public class ChatList : MonoBehaviour
                 // the first adds 30 to the height, for example 2 breaks give 59 + 60 = 119.
                 if (lineCount == 30)
                 {
-                    innerText.text = innerText.text.Insert(i, "\n");
+                    innerText.text = innerText.text.Insert(i + 1, "\n");
                     i++;
                     stringCount++;
                     lineCount = 0;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -77,7 +78,7 @@ public class JsonClan : ISerializationCallbackReceiver
     {
         if (clan_id != -1)
         {
-            _current_raid_damage = float.Parse(current_raid_damage);
+            _current_raid_damage = float.Parse(current_raid_damage, CultureInfo.InvariantCulture);
         }
     }
 }
@@ -104,7 +105,7 @@ public class JsonClanChat : ISerializationCallbackReceiver
     {
         if (chat_id != -1)
         {
-            _damage = float.Parse(damage);
+            _damage = float.Parse(damage, CultureInfo.InvariantCulture);
         }
     }
 
@@ -141,7 +142,7 @@ public class JsonClanMember : ISerializationCallbackReceiver
     {
         if (clan_id != -1)
         {
-            _clan_damage = float.Parse(clan_damage);
+            _clan_damage = float.Parse(clan_damage, CultureInfo.InvariantCulture);
         }
     }
 
@@ -1071,12 +1072,11 @@ public class ClanManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Day is taken modulo 24, so 25 or more days wrap around. Example: 90061 s gives 1 day 1 hour
-    /// 1 minute.
+    /// Example: 90061 s gives 1 day 1 hour 1 minute.
     /// </summary>
     string SecondToRemainStr(int second)
     {
-        int day = second / 86400 % 24;
+        int day = second / 86400;
         int hour = second / 3600 % 24;
         int minute = second / 60 % 60;
 

@@ -204,9 +204,9 @@ public class Damaged : MonoBehaviour
             else if(CheckSkillDic("rift"))
             {
 
-                // Starts at one so an unlisted skill leaves damage unchanged; the extra rune
+                // Starts at the damage so an unlisted skill leaves it unchanged; the extra rune
                 // multiplier in slot 0 applies only when a listed skill changed it.
-                BigInteger riftdamage = BigInteger.one;
+                BigInteger riftdamage = damage;
                 
                 if (a.skillname.Equals("토네이도"))
                 {
@@ -233,14 +233,12 @@ public class Damaged : MonoBehaviour
                     riftdamage = BigInteger.MultiplyByFloat(riftdamage, RuneEffectManager.Instance.GetRuneEff(2, a.skillname+2));
                 }
 
-                if (riftdamage.CompareTo(BigInteger.one) != 0 && RuneEffectManager.Instance.GetRuneName(0).Equals("대균열"))
+                if (riftdamage.CompareTo(damage) != 0 && RuneEffectManager.Instance.GetRuneName(0).Equals("대균열"))
                 {
                     riftdamage = BigInteger.MultiplyByFloat(riftdamage, RuneEffectManager.Instance.GetRuneEff(0, "대균열"));
                 }
 
-                // Whole-number multiply, so a fractional rift factor is truncated; a factor of 1.5
-                // becomes 1 here.
-                damage = BigInteger.Multiply(damage, riftdamage);
+                damage = riftdamage;
                 
             }
             else if (CheckSkillDic(DataSkill.GetAt(13).id))

@@ -91,9 +91,9 @@ public class Damaged_ClanBoss : Damaged {
                 damage = BigInteger.MultiplyByFloat(damage, RuneEffectManager.Instance.GetRuneEff(2, "poisoncloud2"));
             }
         } else if (CheckSkillDic("rift")) {
-            // Multipliers accumulate in a separate factor that starts at one, so the combined
-            // factor is applied to damage in a single multiply.
-            BigInteger air = BigInteger.one;
+            // Multipliers accumulate on a copy that starts at the damage, so the combined
+            // factor is applied to damage in one assignment.
+            BigInteger air = damage;
 
             if (a.skillname.Equals("토네이도")) {
                 air = BigInteger.MultiplyByFloat(air, RuneEffectManager.Instance.GetRuneEff(2, a.skillname));
@@ -109,13 +109,13 @@ public class Damaged_ClanBoss : Damaged {
                 air = BigInteger.MultiplyByFloat(air, RuneEffectManager.Instance.GetRuneEff(2, a.skillname));
             }
 
-            // The slot 0 rune bonus stacks only when some skill bonus already changed the factor;
-            // non-air skills stay at one.
-            if (air.CompareTo(BigInteger.one) != 0 && RuneEffectManager.Instance.GetRuneName(0).Equals("대균열")) {
+            // The slot 0 rune bonus stacks only when some skill bonus already changed the damage;
+            // non-air skills leave it as it was.
+            if (air.CompareTo(damage) != 0 && RuneEffectManager.Instance.GetRuneName(0).Equals("대균열")) {
                 air = BigInteger.MultiplyByFloat(air, RuneEffectManager.Instance.GetRuneEff(0, "대균열"));
             }
 
-            damage = BigInteger.Multiply(damage, air);
+            damage = air;
         } else if (CheckSkillDic(DataSkill.GetAt(13).id)) {
             damage = BigInteger.MultiplyByFloat(damage, RuneEffectManager.Instance.GetRuneEff(3, "poisoncloud2"));
         }

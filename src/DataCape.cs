@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Static table of cape definitions loaded from tab-separated text, plus the formulas that scale
@@ -46,8 +47,8 @@ public class DataCape
         info = row[2];
         skillname = row[3];
        
-        minDistinctValue = float.Parse (row [4]);
-		maxDistinctValue = float.Parse (row [5]);
+        minDistinctValue = float.Parse (row [4], CultureInfo.InvariantCulture);
+		maxDistinctValue = float.Parse (row [5], CultureInfo.InvariantCulture);
 
 		// The row's index also picks the sprite, so the sprite sheet must hold at least as many
 		// sprites as the highest cape index.

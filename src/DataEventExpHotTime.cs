@@ -54,7 +54,7 @@ public class DataEventExpHotTime
         }
 
         float expHotRateDivided = -1f;
-        if (float.TryParse(expHotRate, out expHotRateDivided))
+        if (float.TryParse(expHotRate, NumberStyles.Float, CultureInfo.InvariantCulture, out expHotRateDivided))
         {
             this.expHotRate = expHotRateDivided;            
         }
@@ -112,6 +112,7 @@ public class DataEventExpHotTime
         }
 
         //initialize the 'validEventIndex' 
+        validEventIndex = -1;
         for (int i = 0; i < expHotTimeList.Count; ++i)
         {
             // The index starts at the first unfinished event in file order.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using ScottGarland;
 using UnityEngine;
 
@@ -43,8 +44,8 @@ public class DataMask
         this.name = row[1];
         this.info = row[2];
         this.skillname = row[3];
-        this.minDistinctValue = float.Parse(row[4]);
-        this.maxDistinctValue = float.Parse(row[5]);
+        this.minDistinctValue = float.Parse(row[4], CultureInfo.InvariantCulture);
+        this.maxDistinctValue = float.Parse(row[5], CultureInfo.InvariantCulture);
         // Sprite 0 is the normal sprite, so mask n uses sprite n + 1.
         this.sprite = _sprites[index + 1];
     }

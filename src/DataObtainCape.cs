@@ -483,6 +483,7 @@ public class DataObtainCape
         if(info.Length <= 9) {
                 _expRate = 1.0f;
                 _moveSpeed = 1.0f;
+                _challengeLevel = -1;
         } else {
             _expRate = float.Parse(info[9]);      
             _moveSpeed = float.Parse(info[10]);

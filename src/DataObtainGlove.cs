@@ -83,6 +83,7 @@ public class DataObtainGlove
 		{
 			_expRate = 1f;
 			_moveSpeed = 1f;
+			_challengeLevel = -1;
 		}
 		else
 		{

@@ -103,6 +103,7 @@ public class DataObtainMask
 		{
 			_expRate = 1f;
 			_moveSpeed = 1f;
+			_challengeLevel = -1;
 		}
 		else
 		{

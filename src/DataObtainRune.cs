@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -155,7 +156,7 @@ public class DataObtainRune
         s.Append(',');
         s.Append(grade);
         s.Append(',');
-        s.Append(_value);
+        s.Append(_value.ToString(CultureInfo.InvariantCulture));
         for (int i = 0; i < _moutingIndexByDeck.Length; i++)
         {
             s.Append(',');

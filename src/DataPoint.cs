@@ -2,6 +2,7 @@ using UnityEngine;
 using ScottGarland;
 using System.Text;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Static stat tables plus the player's level in each. A level indexes its table, so each table
@@ -343,8 +344,8 @@ public class DataPoint : MonoBehaviour
     }
     /// <summary>
     /// First line is the entry count, then one value per line; "3\n0.1\n0.2\n0.3" gives levels 0–2.
-    /// Lines past the count are ignored, and fewer lines than the count throws. Values are parsed
-    /// with the current culture's number format.
+    /// Lines past the count are ignored, and fewer lines than the count throws. Values are read
+    /// with a dot as the decimal point, whatever the device's culture.
     /// </summary>
     public static void LoadAttackSpeed(string text)
     {
@@ -353,7 +354,7 @@ public class DataPoint : MonoBehaviour
         _attackSpeed = new float[count];
         for (int i = 1; i <= count; i++)
         {
-            _attackSpeed[i - 1] = float.Parse(str[i]);
+            _attackSpeed[i - 1] = float.Parse(str[i], CultureInfo.InvariantCulture);
         }
     }
     /// <summary>
@@ -378,7 +379,7 @@ public class DataPoint : MonoBehaviour
         _criDamage = new float[count];
         for (int i = 1; i <= count; i++)
         {
-            _criDamage[i - 1] = float.Parse(str[i]);
+            _criDamage[i - 1] = float.Parse(str[i], CultureInfo.InvariantCulture);
         }
     }
 
@@ -389,7 +390,7 @@ public class DataPoint : MonoBehaviour
         _criRate = new float[count];
         for (int i = 1; i <= count; i++)
         {
-            _criRate[i - 1] = float.Parse(str[i]);
+            _criRate[i - 1] = float.Parse(str[i], CultureInfo.InvariantCulture);
         }
     }
 
@@ -400,7 +401,7 @@ public class DataPoint : MonoBehaviour
         _coinPlus = new float[count];
         for (int i = 1; i <= count; i++)
         {
-            _coinPlus[i - 1] = float.Parse(str[i]);
+            _coinPlus[i - 1] = float.Parse(str[i], CultureInfo.InvariantCulture);
         }
     }
 

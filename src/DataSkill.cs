@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -41,9 +42,9 @@ public class DataSkill
     {
         index = int.Parse(row[0]);
         id = row[1];
-        baseValue = float.Parse(row[2]);
-        valuePerLevel = float.Parse(row[3]);
-        cooldown = float.Parse(row[4]);
+        baseValue = float.Parse(row[2], CultureInfo.InvariantCulture);
+        valuePerLevel = float.Parse(row[3], CultureInfo.InvariantCulture);
+        cooldown = float.Parse(row[4], CultureInfo.InvariantCulture);
         // Each skill has two sprites in the sheet: the normal one, then the reinforced one.
         sprite = _sprites[index * 2];
         reinforceSprite = _sprites[index * 2 + 1];

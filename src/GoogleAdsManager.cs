@@ -27,17 +27,18 @@ public class GoogleAdsManager : MonoBehaviour {
         RequestInterstitialAd(); // 시작하자마자 담아놓은다.
     }
     /// <summary>
-    /// Any previous interstitial is destroyed before a new one is created and loaded.
+    /// A previous interstitial still waiting unshown is destroyed before a new one is created and
+    /// loaded; a shown one is destroyed when it closes.
     /// </summary>
     public void RequestInterstitialAd() {
-        if (this.interstitialAd != null) {
+        if (this.interstitialAd != null && this.interstitialAd.IsLoaded()) {
             this.interstitialAd.Destroy();
         }
 
         interstitialAd = new InterstitialAd("YOUR_INTERSTITIAL_AD_UNIT_ID");
 
         this.interstitialAd.OnAdClosed += (sender, e) => {
-            interstitialAd.Destroy();
+            ((InterstitialAd)sender).Destroy();
         };
         // Load the interstitial with the request.
         this.interstitialAd.LoadAd(this.CreateAdRequest());

@@ -2,6 +2,7 @@ using GarvaDex;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 using ScottGarland; 
 
@@ -209,10 +210,9 @@ public class LoadingManager2 : MonoBehaviour
         var www = new WWW(Const.URL_BASE + "user/load.php", form);
         yield return www;
 
-        // If the reply is not a JSON object, resultData is null and ContainsKey throws instead of
-        // going to the error scene.
+        // A reply that is not a JSON object goes to the error scene, as one without a code does.
         var resultData = MiniJson.Deserialize(www.text) as System.Collections.Generic.Dictionary<string, object>;
-        if(resultData.ContainsKey(RESULT_CODE))
+        if(resultData != null && resultData.ContainsKey(RESULT_CODE))
         {
             if (resultData[RESULT_CODE].ToString().Equals("200"))
             {
@@ -631,9 +631,9 @@ public class LoadingManager2 : MonoBehaviour
                 // failure is ignored so loading can go on.
                 try
                 {
-                    float expFloat = float.Parse(json.exp);
+                    float expFloat = float.Parse(json.exp, CultureInfo.InvariantCulture);
 
-                    if(expFloat > float.Parse(exp))
+                    if(expFloat > float.Parse(exp, CultureInfo.InvariantCulture))
                     {
                         NetworkingManager.Instance.PostOldUserNeedExpFloat();
                     }

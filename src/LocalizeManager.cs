@@ -206,7 +206,8 @@ public class LocalizeManager : MonoBehaviour
         BigInteger remain = BigInteger.zero;
 
         //숫자/10000, 숫자/ 10000, 1의 자리까지 출력
-        for (i = 0; i < koreanUnit.Length; i++)
+        // The last unit takes whatever is left, so i never passes the end of the unit arrays.
+        for (i = 0; i < koreanUnit.Length - 1; i++)
         {
             if (BigInteger.Divide(num, bigDEff).CompareTo(BigInteger.one) == -1)
             {
@@ -218,8 +219,6 @@ public class LocalizeManager : MonoBehaviour
             num = BigInteger.Divide(num, bigDEff);
         }
 
-        // If the loop runs through the whole array, i equals its length and indexing the unit
-        // arrays throws.
         i = Mathf.Clamp(i, 0, LocalizeManager.koreanUnit.Length);
 
         string remainStr = remain.ToString().Length > 1 ? remain.ToString() : string.Format("{0}{1}", 0, remain.ToString());

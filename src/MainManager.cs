@@ -146,6 +146,9 @@ public class MainManager : MonoBehaviour, Joystick.IJoystickReceiver
     {
         ResetAll();
         StopAllCoroutines();
+        // The stopped charge and wheel leave no handle, so a late key-up plays no end animation.
+        routineOnepun = null;
+        routineWheel = null;
 
         // Init clears any pause or slow motion left over from the previous round before the
         // animator is set to its ready state.

@@ -31,7 +31,8 @@ public class NewDamageNumber : MonoBehaviour {
     }
     public void SetText(decimal str, bool isCri = false, bool isDie = false)
     {
-        num = str.ToString();
+        // Only the whole part is drawn, so no decimal point reaches the digit sprites.
+        num = decimal.Truncate(str).ToString();
         Init2(isCri, isDie);
     }
     void Init(bool isCri = false, bool isDie = false)

@@ -100,6 +100,9 @@ public class Player_AI : MonoBehaviour
                 {
                     SkillIcon.selectedSkillIcon.UseSkill();
                 }
+                // A ready skill that was not cast (auto off, or a skill still running) would end
+                // the wait at once, so a frame passes before the next check.
+                yield return null;
             }
             else
             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Text;
@@ -438,7 +439,7 @@ public class RuneManager : MonoBehaviour
                 moutingIndex = int.Parse(items[4]);
                 capacity = int.Parse(items[5]);
             }
-            DataObtainRune t = new DataObtainRune(dataRuneList[rIndex], int.Parse(items[1]), float.Parse(items[2]), int.Parse(items[3]), moutingIndex, capacity);
+            DataObtainRune t = new DataObtainRune(dataRuneList[rIndex], int.Parse(items[1]), float.Parse(items[2], CultureInfo.InvariantCulture), int.Parse(items[3]), moutingIndex, capacity);
             dataObtainRuneList.Add(t);
             checksum = checksum ^ t.GetHashCode();
         }

@@ -66,7 +66,7 @@ public class ServerManager : MonoBehaviour
                 button.data = t;
                 button.text.text = string.Format("{0} ({1}) <size=30>{2}</size>", button.data.serverName, button.data.serverRegion, button.data.serverState);
                 button.panel = serverPanel;
-                button.index = i;
+                button.index = serverList.Count - 1;
                 serverPanel.btnList.Add(button);
             }
         }
@@ -87,7 +87,16 @@ public class ServerManager : MonoBehaviour
             GarvaDex.NETForm getIdform = new GarvaDex.NETForm();
             WWW getIdwww = new WWW(_URL_BASE + "server/is.my.id.php", getIdform);
             yield return getIdwww;
-            SimpleUserData tUserData = JsonUtility.FromJson<SimpleUserData>(getIdwww.text);
+            // A server that does not answer with JSON counts as one without a character.
+            SimpleUserData tUserData;
+            try
+            {
+                tUserData = JsonUtility.FromJson<SimpleUserData>(getIdwww.text) ?? new SimpleUserData();
+            }
+            catch (System.Exception)
+            {
+                tUserData = new SimpleUserData();
+            }
             simpleUserDataList.Add(tUserData);
             tUserData.serverIndex = i;
             if (tUserData.resultCode == "200")
@@ -129,6 +138,8 @@ public class ServerManager : MonoBehaviour
             networkErrorPanelObj.SetActive(true);
             yield break;
         }
+        // A list shorter than the default server's place falls back to its last server.
+        currentServerIndex = Mathf.Min(currentServerIndex, serverList.Count - 1);
         currentServerId = serverList[currentServerIndex].serverId;
     
         loadingComplete = true;

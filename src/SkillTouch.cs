@@ -3,7 +3,7 @@ using UnityEngine;
  
 /// <summary>
 /// Tracks several fingers at once: a Began touch on a 2D collider sends OnTouchDown, and the Ended
-/// phase of the same finger sends OnTouchUp.
+/// or Canceled phase of the same finger sends OnTouchUp.
 /// </summary>
 public class SkillTouch : MonoBehaviour {
     // 저장소
@@ -43,9 +43,8 @@ public class SkillTouch : MonoBehaviour {
 	                        tIdList.Add(t.fingerId);
                         }
                     }
-                    // Canceled touches are not handled, so such an entry stays in the lists with
-                    // no OnTouchUp.
-                    if(t.phase == TouchPhase.Ended) {
+                    // A touch the system cancels gets its OnTouchUp as an ended one does.
+                    if(t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) {
                         for(int j=0;j<tIdList.Count;j++) {
                             if(tIdList[j] == t.fingerId) {
                                 tList[j].SendMessage("OnTouchUp");

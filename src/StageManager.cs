@@ -67,7 +67,8 @@ public class StageManager : SwiperManagerBase
         }
         else
         {
-            btnGo.gameObject.SetActive(true);
+            // A stage that Select locked keeps its Go button hidden.
+            btnGo.gameObject.SetActive(btnGo.interactable);
         }
     }
     protected override void Select(SwiperListBase one)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Example;
 using ScottGarland;
 using Xunit;
@@ -85,6 +86,38 @@ public class LoadingTests
         Assert.InRange(DataPackage.remainSecondsByStartId(4), 7190, 7200);
         Assert.InRange(UnityAdsController.remainSecondsRewardDia, 1190, 1200);
         Assert.Contains("coinText: " + LocalizeManager.GetNumText(123456), host.Texts());
+        // Past the last unit, the last unit takes the rest.
+        Assert.Equal("10000.00V", LocalizeManager.GetNumText(new BigInteger("1" + new string('0', 92))));
+    }
+
+    [Fact]
+    public void NineColumnRowsOfAnOlderSaveKeepTheirOptions()
+    {
+        const string row = "0\t1\t0\t50000\t2\t0.9\t1\t1\t1\n";
+        Setup.Menu(Setup.Fields("obtain_mask_data", row, "obtain_glove_data", row, "obtain_cape_data", row));
+        Assert.Equal((0.9f, -1), (DataObtainMask.Get(0).DistinctValue, DataObtainMask.Get(0).ChallengeLevel));
+        Assert.Equal(0.9f, DataObtainGlove.Get(0).DistinctValue);
+        Assert.Equal(0.9f, DataObtainCape.Get(0).DistinctValue);
+    }
+
+    [Fact]
+    public void TablesAndServerNumbersReadTheSameUnderACommaDecimalCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Setup.Menu(Setup.Fields("obtain_rune_data", "0,1,0.5,0,-1,-1\n"));
+            Assert.Equal(1f, DataPoint.CurrentAttackSpeed);
+            Assert.Equal(1f, DataSkill.GetAt(0).CurrentDamage);
+            Assert.Equal((0.1f, 1f), (DataGlove.GetAt(0).minDistinctValue, DataGlove.GetAt(0).maxDistinctValue));
+            Assert.Equal((1f, 1f), (DataMask.GetAt(0).maxDistinctValue, DataCape.GetAt(0).maxDistinctValue));
+            Assert.Equal(0.5f, RuneManager.dataObtainRuneList[0].Value, 3);
+            Assert.StartsWith("0,1,0.5,", RuneManager.SaveData);
+            Assert.Equal(1.5f, new DataEventExpHotTime("2020-01-01 00:00:00", "2020-01-02 00:00:00", "1.5").expHotRate);
+            Assert.Equal(2.5f, UnityEngine.JsonUtility.FromJson<JsonClanMember>("{\"clan_id\":1,\"clan_damage\":\"2.5\"}")._clan_damage);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
@@ -153,5 +186,12 @@ public class LoadingTests
         StartLoading(host);
         Assert.Equal("NetworkingError", host.Scene);
         Assert.Equal(-1, GameManager.Instance.MemberNo);
+
+        // A reply that is not JSON at all (a missing page) goes there too.
+        host = Boot(new Dictionary<string, string>());
+        ServerManager.Instance._URL_BASE += "nowhere?";
+        GameHost.Call("LoadingManager2.StartLoading");
+        for (int i = 0; i < 30 && host.Scene == "Loading"; i++) host.Run(1);
+        Assert.Equal("NetworkingError", host.Scene);
     }
 }

@@ -88,6 +88,26 @@ public class SkillTests
     }
 
     [Fact]
+    public void InTheRiftAListedSkillHitsHarderByItsFractionalRune()
+    {
+        // rune 11 (토네이도2, grade 1, roll 0.5: x1.5) in slot 2 of deck 0; the mask never crits.
+        Match("4,7,-1,-1,-1", ("obtain_rune_data", "11,1,0.5,2,-1,-1"),
+            ("obtain_mask_data", "0\t0\t0\t10\t1\t1\t0\t1\t1\t1\t1\t-1\t-1\t\n"), ("obtain_mask_used_index", "0"));
+        var tornado = new GameObject("tornado").AddComponent<Attack>();
+        tornado.skillname = "토네이도";
+        var rift = new GameObject("rift").AddComponent<Attack>();
+        rift.skillname = "rift";
+        var (plain, rifted) = (Blocks()[0], Blocks()[1]);
+        var hp = plain.hp;
+        plain.GetComponent<Damaged>().TriggerOn(tornado);
+        var plainHit = BigInteger.Subtract(hp, plain.hp);
+        rifted.GetComponent<Damaged>().TriggerOn(rift);
+        hp = rifted.hp;
+        rifted.GetComponent<Damaged>().TriggerOn(tornado);
+        Assert.Equal(BigInteger.MultiplyByFloat(plainHit, 1.5f).ToString(), BigInteger.Subtract(hp, rifted.hp).ToString());
+    }
+
+    [Fact]
     public void DeathmarkMarksBoxesAheadAndMultipliesTheNextHit()
     {
         var host = Match("2,5,-1,-1,-1");

@@ -66,6 +66,40 @@ public class StartupTests
     }
 
     [Fact]
+    public void ShortListWithASkippedLineAndAFailingServerStillCompletes()
+    {
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        Directory.CreateDirectory(Path.Combine(dir, "base"));
+        // Two servers after a blank line; the second one's identity request finds no page.
+        File.WriteAllText(Path.Combine(dir, "base", "Url_English.data"),
+            "\ns1\tserver1.example\tServer 1\tAsia\tOK\ns2\tserver2.example/x?\tServer 2\tJapan\tOK\n");
+        var other = new GameServer(dir, 0);
+        other.Start();
+        GameHost.Start();
+        var server = Environment.GetEnvironmentVariable("GAME_SERVER");
+        try
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + other.Port);
+            new GameHost().Run(3);
+            var sm = ServerManager.Instance;
+            Assert.True(sm.loadingComplete);
+            Assert.Equal("s2", sm.currentServerId);
+            GameHost.Call("ServerChangeBtn#0.Btn");
+            GameHost.Call("ServerChangeBtn#0.Btn");
+            Assert.Equal("s1", sm.currentServerId);
+            GameHost.Call("ServerChangeBtn#1.Btn");
+            GameHost.Call("ServerChangeBtn#1.Btn");
+            Assert.Equal("s2", sm.currentServerId);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER", server);
+            other.Stop();
+            Directory.Delete(dir, true);
+        }
+    }
+
+    [Fact]
     public void UnreadableServerListShowsTheNetworkErrorPanel()
     {
         GameHost.Start();

@@ -63,6 +63,31 @@ public class TimeTests
     }
 
     [Fact]
+    public void ALoadAfterEveryEventEndedStartsNoneAgain()
+    {
+        var host = LoadingTests.Boot(new Dictionary<string, string>());
+        try
+        {
+            Resume(host, new DateTime(2020, 1, 1, 12, 0, 0));
+            LoadingTests.StartLoading(host);
+            Assert.Equal(0, DataEventExpHotTime.ValidEventIndex);
+            DataEventExpHotTime.CurrentExpHotRate = 1;
+
+            host = LoadingTests.Boot();
+            Resume(host, new DateTime(2026, 12, 1, 10, 0, 0));
+            LoadingTests.StartLoading(host);
+            Assert.Equal(-1, DataEventExpHotTime.ValidEventIndex);
+            Assert.DoesNotContain("경험치", GameManager.Instance.alertText.text);
+        }
+        finally
+        {
+            TimeCheckManager.realtimeSinceStartup = 0;
+            while (DataEventExpHotTime.ValidEventIndex != -1) DataEventExpHotTime.ToNextEventIndex();
+            DataEventExpHotTime.CurrentExpHotRate = 1;
+        }
+    }
+
+    [Fact]
     public void ExpEventWindowMultipliesStageExpUntilItEnds()
     {
         var host = LoadingTests.Boot(new Dictionary<string, string>());

@@ -19,7 +19,7 @@ namespace GarvaDex
             var ue = new UTF8Encoding();
             var bytes = ue.GetBytes(strToEncrypt);
 
-            var md5 = new MD5CryptoServiceProvider();
+            using var md5 = new MD5CryptoServiceProvider();
             var hashBytes = md5.ComputeHash(bytes);
 
             var sb = string.Empty;

@@ -140,10 +140,9 @@ namespace Joystick
                                 break;
                             }
                         }
-                        else if (t.phase == TouchPhase.Ended)
+                        else if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
                         {
-                            // A Canceled phase is not handled here, so only an Ended touch
-                            // releases the stick.
+                            // A touch the system cancels releases the stick as an ended one does.
                             if(fingerId == t.fingerId)
                             {
                                 isDown = false;

@@ -96,7 +96,7 @@ namespace UnityEngine
 
     public enum KeyCode { Escape = 27 }
 
-    public enum TouchPhase { Began = 0, Moved = 1, Ended = 3 }
+    public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
 
     public struct Touch
     {

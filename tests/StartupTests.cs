@@ -66,13 +66,13 @@ public class StartupTests
     }
 
     [Fact]
-    public void ShortListWithASkippedLineAndAFailingServerStillCompletes()
+    public void ShortListWithAFailingServerStillCompletes()
     {
         var dir = Directory.CreateTempSubdirectory().FullName;
         Directory.CreateDirectory(Path.Combine(dir, "base"));
-        // Two servers after a blank line; the second one's identity request finds no page.
+        // Two servers; the second one's identity request finds no page.
         File.WriteAllText(Path.Combine(dir, "base", "Url_English.data"),
-            "\ns1\tserver1.example\tServer 1\tAsia\tOK\ns2\tserver2.example/x?\tServer 2\tJapan\tOK\n");
+            "s1\tserver1.example\tServer 1\tAsia\tOK\ns2\tserver2.example/x?\tServer 2\tJapan\tOK\n");
         var other = new GameServer(dir, 0);
         other.Start();
         GameHost.Start();

@@ -187,7 +187,7 @@ public class LoadingTests
         Assert.Equal("NetworkingError", host.Scene);
         Assert.Equal(-1, GameManager.Instance.MemberNo);
 
-        // A reply that is not JSON at all (a missing page) goes there too.
+        // A reply that is not JSON at all (a missing page) goes there too, without passing through the menu.
         host = Boot(new Dictionary<string, string>());
         ServerManager.Instance._URL_BASE += "nowhere?";
         GameHost.Call("LoadingManager2.StartLoading");

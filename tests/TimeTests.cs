@@ -14,6 +14,14 @@ public class TimeTests
 
     static DateTime Now => TimeCheckManager.Instance.CurrentServerTime;
 
+    /// <summary>Leaves the clock, the event index and the rate as a test found them.</summary>
+    static void EndEvents()
+    {
+        TimeCheckManager.realtimeSinceStartup = 0;
+        while (DataEventExpHotTime.ValidEventIndex != -1) DataEventExpHotTime.ToNextEventIndex();
+        DataEventExpHotTime.CurrentExpHotRate = 1;
+    }
+
     [Fact]
     public void ResumeReadsTheServerClockAndTheTimersCountFromIt()
     {
@@ -79,12 +87,7 @@ public class TimeTests
             Assert.Equal(-1, DataEventExpHotTime.ValidEventIndex);
             Assert.DoesNotContain("경험치", GameManager.Instance.alertText.text);
         }
-        finally
-        {
-            TimeCheckManager.realtimeSinceStartup = 0;
-            while (DataEventExpHotTime.ValidEventIndex != -1) DataEventExpHotTime.ToNextEventIndex();
-            DataEventExpHotTime.CurrentExpHotRate = 1;
-        }
+        finally { EndEvents(); }
     }
 
     [Fact]
@@ -113,11 +116,6 @@ public class TimeTests
             GameHost.Call("TimeattackManager.Clear");
             Assert.Equal("30", gm.Exp.ToString());
         }
-        finally
-        {
-            TimeCheckManager.realtimeSinceStartup = 0;
-            while (DataEventExpHotTime.ValidEventIndex != -1) DataEventExpHotTime.ToNextEventIndex();
-            DataEventExpHotTime.CurrentExpHotRate = 1;
-        }
+        finally { EndEvents(); }
     }
 }
